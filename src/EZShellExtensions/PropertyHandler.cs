@@ -1,0 +1,401 @@
+using Interop;
+using System;
+using System.IO;
+using System.Reflection;
+using System.Xml;
+using Microsoft.Win32;
+using System.Runtime.InteropServices;
+
+namespace LogicNP.EZShellExtensions {
+
+	/// <summary>
+	/// Implementation for writing a managed property handler extension.
+	/// </summary>
+	public class PropertyHandler : ISettingsStore, IItemList, IHandleHolder {
+
+		protected virtual Property[] GetProperties() {
+
+			return new Property[0];
+		}
+
+		protected virtual Property[] GetPropertiesFullDetails() {
+
+			return null;
+		}
+
+		protected virtual Property[] GetPropertiesPreviewDetails() {
+
+			return GetProperties();
+		}
+
+		protected virtual Property[] GetPropertiesPreviewTitle() {
+
+			return null;
+		}
+
+		protected virtual Property[] GetPropertiesTileInfo() {
+
+			return GetProperties();
+		}
+
+		protected virtual Property[] GetPropertiesExtendedTileInfo() {
+
+			return GetProperties();
+		}
+
+		protected virtual Property[] GetPropertiesInfoTip() {
+
+			return GetProperties();
+		}
+
+		protected virtual Property[] GetPropertiesQuickTip() {
+
+			return GetProperties();
+		}
+
+		unsafe int IItemList.GetCount(uint* cElem) {
+
+			*cElem = (uint)properties.Length;
+			return 0;
+		}
+
+		unsafe int IItemList.GetItem(uint whichElem, TypedId* fmtid) {
+
+			int result = 0;
+
+			try {
+
+				if (whichElem >= properties.Length)
+					return ComInterop.OutOfBounds;
+
+				fmtid->Guid = properties[whichElem].FmtID;
+				fmtid->Tag = (uint)properties[whichElem].PID;
+			}
+			catch {
+				result = ComInterop.Fail;
+			}
+
+			return result;
+		}
+
+		protected virtual object GetPropertyValue(Property property) {
+
+			return null;
+		}
+
+		internal unsafe Property FindProperty(TypedId* fmtid) {
+
+			foreach (Property property in properties)
+				if (property.FmtID == fmtid->Guid)
+					if (property.PID == fmtid->Tag)
+						return property;
+
+			return null;
+		}
+
+		unsafe int IItemList.Remove(TypedId* propertyKey, IntPtr ppropvar) {
+
+			return ComInterop.AccessDenied;
+		}
+
+		int IItemList.Clear() {
+
+			return ComInterop.AccessDenied;
+		}
+
+		internal bool HasUserDefinedProperties() {
+
+			foreach (Property property in properties)
+				if (property is UserDefinedProperty)
+					return true;
+
+			return false;
+		}
+
+		XmlAttribute BuildXmlAttribute(XmlDocument document, string name, string value) {
+
+			XmlAttribute attribute = document.CreateAttribute(name, "");
+			attribute.Value = value;
+			return attribute;
+		}
+
+		protected virtual Stream GetPropertyDescriptionSchema() {
+
+			XmlDocument document = new XmlDocument();
+			Stream s = Assembly.GetExecutingAssembly().GetManifestResourceStream("LogicNP.EZShellExtensions.SampleProperties.propdesc");
+			document.Load(s);
+			XmlNode root = document.DocumentElement.FirstChild;
+
+			foreach (Property property in properties) {
+
+				UserDefinedProperty userDefinedProperty = property as UserDefinedProperty;
+
+				if (userDefinedProperty != null) {
+
+					XmlElement propertyNode = document.CreateElement("propertyDescription");
+					XmlNode node = root.AppendChild(propertyNode);
+
+					XmlAttribute canonicalPropertyName = propertyNode.Attributes.Append(BuildXmlAttribute(document, "name", userDefinedProperty.CanonicalName));
+					XmlAttribute propertySet = propertyNode.Attributes.Append(BuildXmlAttribute(document, "formatID", userDefinedProperty.FmtID.ToString("B")));
+					XmlAttribute propertyID = propertyNode.Attributes.Append(BuildXmlAttribute(document, "propID", userDefinedProperty.PID.ToString()));
+
+					XmlElement descriptionNode = document.CreateElement("description");
+					descriptionNode.InnerText = userDefinedProperty.Description;
+					XmlNode node2 = propertyNode.AppendChild(descriptionNode);
+
+					XmlElement displayNode = document.CreateElement("displayName");
+					XmlAttribute strongID = displayNode.Attributes.Append(BuildXmlAttribute(document, "baseType", "System.String"));
+					XmlAttribute resourceID1 = displayNode.Attributes.Append(BuildXmlAttribute(document, "resID", "false"));
+					XmlAttribute resourceID2 = displayNode.Attributes.Append(BuildXmlAttribute(document, "vmresID", "0"));
+					XmlNode node3 = propertyNode.AppendChild(displayNode);
+
+					XmlElement datatypeNode = document.CreateElement("typeInfo");
+					XmlAttribute type = datatypeNode.Attributes.Append(BuildXmlAttribute(document, "type", "String"));
+					XmlAttribute multi = datatypeNode.Attributes.Append(BuildXmlAttribute(document, "multipleValues", "System.String"));
+					XmlAttribute isInnate = datatypeNode.Attributes.Append(BuildXmlAttribute(document, "isInnate", "false"));
+					XmlAttribute pub = datatypeNode.Attributes.Append(BuildXmlAttribute(document, "isPublic", "false"));
+					XmlAttribute searchable = datatypeNode.Attributes.Append(BuildXmlAttribute(document, "isQueryable", userDefinedProperty.isVisible.ToString()));
+					datatypeNode.Attributes.Append(BuildXmlAttribute(document, "multipleValues", userDefinedProperty.AllowMultipleValues.ToString()));
+					XmlNode node5 = propertyNode.AppendChild(datatypeNode);
+
+					XmlElement viewNode = document.CreateElement("labelInfo");
+					XmlAttribute labelResourceID = viewNode.Attributes.Append(BuildXmlAttribute(document, "label", userDefinedProperty.LabelText));
+					XmlNode node7 = propertyNode.AppendChild(viewNode);
+				}
+			}
+
+			string schema = document.InnerText;
+
+			MemoryStream ms = new MemoryStream(1000);
+			document.Save(ms);
+
+			return ms;
+		}
+
+		/// <summary>
+		/// Registers the shell extension in the Windows Registry.
+		/// </summary>
+		/// <param name="t">The type of the managed shell extension class.</param>
+		/// <remarks>If you are implementing a property handler extension, and you are using it with a file type, you should
+		/// call this method within a COM register function, e.g. [System.Runtime.InteropServices.ComRegisterFunctionAttribute]</remarks>
+		[ComRegisterFunction]
+		public static void RegisterExtension(Type t) {
+
+			PropertyHandler handler = Activator.CreateInstance(t) as PropertyHandler;
+			handler.InitializeProperties();
+
+			string guid = t.GUID.ToString("B");
+
+			foreach (TargetExtensionAttribute target in TargetExtensionAttribute.GetAttributes(t)) {
+
+				// Property Handlers
+				using (RegistryKey propertiesRegistryKey = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Classes\" + target.fileExtension)) {
+					ComInterop.WriteValue(propertiesRegistryKey, string.Empty, guid);
+					propertiesRegistryKey.SetValue(string.Empty, guid);
+				}
+
+				if (handler.HasUserDefinedProperties()) {
+					using (Stream schemaStream = handler.GetPropertyDescriptionSchema()) {
+						long pos = schemaStream.Seek(0, SeekOrigin.Begin);
+						string tempFile = Path.GetTempFileName();
+						tempFile = Path.Combine(Path.GetDirectoryName(t.Assembly.Location), Path.GetFileName(tempFile));
+						tempFile = tempFile.Replace(".tmp", ".propdesc");
+
+						using (FileStream fileStream = File.OpenWrite(tempFile)) {
+							byte[] buffer = new byte[1024];
+							int count;
+							while ((count = schemaStream.Read(buffer, 0, buffer.Length)) != 0)
+								fileStream.Write(buffer, 0, count);
+							fileStream.Close();
+						}
+
+						int error = ComInterop.RegisterPropertySchema(tempFile);
+						File.Delete(tempFile);
+					}
+				}
+
+				string progid = target.ProgID;
+
+				using (RegistryKey progidRegistryKey = Registry.ClassesRoot.CreateSubKey(progid)) {
+
+					string properties;
+
+					properties = ExtractCanonicalNames(handler.GetPropertiesFullDetails());
+					if (properties != null) {
+						ComInterop.WriteValue(progidRegistryKey, "FullDetails", properties);
+						progidRegistryKey.SetValue("FullDetails", properties);
+					}
+
+					properties = ExtractCanonicalNames(handler.GetPropertiesPreviewDetails());
+					if (properties != null) {
+						ComInterop.WriteValue(progidRegistryKey, "PreviewDetails", properties);
+						progidRegistryKey.SetValue("PreviewDetails", properties);
+					}
+
+					properties = ExtractCanonicalNames(handler.GetPropertiesPreviewTitle());
+					if (properties != null) {
+						ComInterop.WriteValue(progidRegistryKey, "PreviewTitle", properties);
+						progidRegistryKey.SetValue("PreviewTitle", properties);
+					}
+
+					properties = ExtractCanonicalNames(handler.GetPropertiesTileInfo());
+					if (properties != null) {
+						ComInterop.WriteValue(progidRegistryKey, "TileInfo", properties);
+						progidRegistryKey.SetValue("TileInfo", properties);
+					}
+
+					properties = ExtractCanonicalNames(handler.GetPropertiesExtendedTileInfo());
+					if (properties != null) {
+						ComInterop.WriteValue(progidRegistryKey, "ExtendedTileInfo", properties);
+						progidRegistryKey.SetValue("ExtendedTileInfo", properties);
+					}
+
+					properties = ExtractCanonicalNames(handler.GetPropertiesInfoTip());
+					if (properties != null) {
+						ComInterop.WriteValue(progidRegistryKey, "InfoTip", properties);
+						progidRegistryKey.SetValue("InfoTip", properties);
+					}
+
+					properties = ExtractCanonicalNames(handler.GetPropertiesQuickTip());
+					if (properties != null) {
+						ComInterop.WriteValue(progidRegistryKey, "QuickTip", properties);
+						progidRegistryKey.SetValue("QuickTip", properties);
+					}
+				}
+
+				using (RegistryKey propertiesRegistryKey = Registry.ClassesRoot.CreateSubKey(@"PropertySystem\PropertyHandlers\" + t.GUID.ToString("B"))) {
+					propertiesRegistryKey.SetValue("IsRestricted", 1);
+					propertiesRegistryKey.Close();
+				}
+
+				ComInterop.NotifyShellChange(t);
+			}
+		}
+
+		/// <summary>
+		/// Unregisters the shell extension in the Windows Registry.
+		/// </summary>
+		/// <param name="t">The type of the managed shell extension class.</param>
+		/// <remarks>If you are implementing a property handler extension, and you are using it with a file type, you should
+		/// call this method within a COM unregister function, e.g. [System.Runtime.InteropServices.ComUnregisterFunctionAttribute]</remarks>
+		[ComUnregisterFunction]
+		public static void UnRegisterExtension(Type t) {
+
+			PropertyHandler handler = Activator.CreateInstance(t) as PropertyHandler;
+			handler.InitializeProperties();
+
+			string guid = t.GUID.ToString("B");
+
+			foreach (TargetExtensionAttribute target in TargetExtensionAttribute.GetAttributes(t)) {
+
+				// Property Handlers
+				using (RegistryKey propertiesRegistryKey = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Classes\" + target.fileExtension)) {
+					ComInterop.DeleteValue(propertiesRegistryKey, string.Empty);
+				}
+
+				if (handler.HasUserDefinedProperties()) {
+					using (Stream schemaStream = handler.GetPropertyDescriptionSchema()) {
+						long pos = schemaStream.Seek(0, SeekOrigin.Begin);
+						string tempFile = Path.GetTempFileName();
+						tempFile = Path.Combine(Path.GetDirectoryName(t.Assembly.Location), Path.GetFileName(tempFile));
+						tempFile = tempFile.Replace(".tmp", ".propdesc");
+
+						using (FileStream fileStream = File.OpenWrite(tempFile)) {
+							byte[] buffer = new byte[1024];
+							int count;
+							while ((count = schemaStream.Read(buffer, 0, buffer.Length)) != 0)
+								fileStream.Write(buffer, 0, count);
+						}
+
+						int error = ComInterop.UnregisterPropertySchema(tempFile);
+						File.Delete(tempFile);
+					}
+				}
+
+				string progid = target.ProgID;
+
+				using (RegistryKey progidRegistryKey = Registry.ClassesRoot.CreateSubKey(progid)) {
+
+					ComInterop.DeleteValue(progidRegistryKey, "FullDetails");
+					ComInterop.DeleteValue(progidRegistryKey, "PreviewDetails");
+					ComInterop.DeleteValue(progidRegistryKey, "PreviewTitle");
+					ComInterop.DeleteValue(progidRegistryKey, "TileInfo");
+					ComInterop.DeleteValue(progidRegistryKey, "ExtendedTileInfo");
+					ComInterop.DeleteValue(progidRegistryKey, "InfoTip");
+					ComInterop.DeleteValue(progidRegistryKey, "QuickTip");
+				}
+
+				ComInterop.NotifyShellRemoval(t);
+			}
+		}
+
+		void InitializeProperties() {
+
+			properties = GetProperties();
+			int pid = 10;
+
+			foreach (Property property in properties)
+				if (!property.HasFixedPid) {
+					property.formatId = GetType().GUID;
+					property.propertyId = pid++;
+				}
+		}
+
+		string targetFile;
+		internal Property[] properties;
+
+		/// <summary>
+		/// Gets the name of the file whose properties are handled.
+		/// </summary>
+		public string TargetFile {
+
+			get { return targetFile; }
+		}
+
+		protected virtual bool OnInitialize() {
+
+			return true;
+		}
+
+		int ISettingsStore.SetValue(string filePath, uint grfMode) {
+
+			if ((grfMode & 2) != 0)
+				return ComInterop.AccessDenied;
+
+			if (targetFile != null)
+				return ComInterop.HResultFromWin32(ComInterop.AlreadyInitialized);
+
+			this.targetFile = filePath;
+
+			if (properties == null) {
+
+				if (!OnInitialize())
+					return ComInterop.Fail;
+
+				InitializeProperties();
+			}
+
+			return 0;
+		}
+
+		private static string ExtractCanonicalNames(Property[] properties) {
+
+			if (properties == null || properties.Length == 0)
+				return null;
+
+			string results = "prop:";
+
+			foreach (Property property in properties)
+				results += property.CanonicalName + ";";
+
+			results = results.Substring(0, results.Length - 1);
+
+			return results;
+		}
+
+		unsafe int IHandleHolder.Refresh(TypedId* propertyKey) {
+
+			return 1;
+		}
+	}
+}

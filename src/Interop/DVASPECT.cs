@@ -1,0 +1,10 @@
+namespace LogicNP.EZShellExtensions.Interop
+{
+	public enum DVASPECT
+	{
+		DVASPECT_CONTENT = 1,
+		DVASPECT_THUMBNAIL = 2,
+		DVASPECT_ICON = 4,
+		DVASPECT_DOCPRINT = 8
+	}
+}
