@@ -143,7 +143,7 @@ namespace LogicNP.EZShellExtensions
 
 			key.Close();
 
-			ComInterop.RegisterTypeLibForAssembly(t);
+			Win32.ExtensionAddApproved(t);
 		}
 
 
@@ -164,7 +164,7 @@ namespace LogicNP.EZShellExtensions
 			catch
 			{}
 
-			ComInterop.UnRegisterTypeLibForAssembly(t);
+			Win32.ExtensionRemoveApproved(t);
 		}
 	}
 

@@ -86,9 +86,9 @@ namespace LogicNP.EZShellExtensions
 			key.SetValue(string.Empty, t.GUID.ToString("B"));
 			key.Close();
 
-			ComInterop.RegisterTypeLibForAssembly(t);
+			Win32.ExtensionAddApproved(t);
 
-			ComInterop.SHChangeNotify(SHCNE_ASSOCCHANGED, SHCNF_IDLIST,
+			Win32.SHChangeNotify(SHCNE_ASSOCCHANGED, SHCNF_IDLIST,
 				IntPtr.Zero, IntPtr.Zero);
 		}
 
@@ -103,9 +103,9 @@ namespace LogicNP.EZShellExtensions
 
 			Registry.ClassesRoot.DeleteSubKey(EZSE_Resources.REG_CH_HANDLERS + regKey, false);
 
-			ComInterop.UnRegisterTypeLibForAssembly(t);
+			Win32.ExtensionRemoveApproved(t);
 
-			ComInterop.SHChangeNotify(SHCNE_ASSOCCHANGED, SHCNF_IDLIST,
+			Win32.SHChangeNotify(SHCNE_ASSOCCHANGED, SHCNF_IDLIST,
 				IntPtr.Zero, IntPtr.Zero);
 		}
 		}

@@ -13,7 +13,7 @@ namespace Interop
 	[ComImport]
 	[InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
 	[Guid("00000002-0000-0000-c000-000000000046")]
-	internal interface IMemoryAllocator
+	internal interface IMalloc
 	{
 		IntPtr Alloc(int cb);
 		IntPtr Realloc(IntPtr pv, int cb);

@@ -66,13 +66,13 @@ namespace LogicNP.EZShellExtensions {
 			try {
 
 				if (whichElem >= properties.Length)
-					return ComInterop.OutOfBounds;
+					return Win32.E_INVALIDARG;
 
 				fmtid->Guid = properties[whichElem].FmtID;
 				fmtid->Tag = (uint)properties[whichElem].PID;
 			}
 			catch {
-				result = ComInterop.Fail;
+				result = Win32.E_FAIL;
 			}
 
 			return result;
@@ -93,14 +93,27 @@ namespace LogicNP.EZShellExtensions {
 			return null;
 		}
 
+		unsafe int IItemList.Insert(TypedId* propertyKey, IntPtr ppropvar) {
+
+			Property property = FindProperty(propertyKey);
+			object value = property == null ? null : GetPropertyValue(property);
+
+			if (value == null)
+				Marshal.WriteInt16(ppropvar, Win32.VT_EMPTY);
+			else
+				Marshal.GetNativeVariantForObject(value, ppropvar);
+
+			return 0;
+		}
+
 		unsafe int IItemList.Remove(TypedId* propertyKey, IntPtr ppropvar) {
 
-			return ComInterop.AccessDenied;
+			return Win32.STG_E_ACCESSDENIED;
 		}
 
 		int IItemList.Clear() {
 
-			return ComInterop.AccessDenied;
+			return Win32.STG_E_ACCESSDENIED;
 		}
 
 		internal bool HasUserDefinedProperties() {
@@ -190,7 +203,7 @@ namespace LogicNP.EZShellExtensions {
 
 				// Property Handlers
 				using (RegistryKey propertiesRegistryKey = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Classes\" + target.fileExtension)) {
-					ComInterop.WriteValue(propertiesRegistryKey, string.Empty, guid);
+					Win32.BackupRegistryValue(propertiesRegistryKey, string.Empty, guid);
 					propertiesRegistryKey.SetValue(string.Empty, guid);
 				}
 
@@ -209,7 +222,7 @@ namespace LogicNP.EZShellExtensions {
 							fileStream.Close();
 						}
 
-						int error = ComInterop.RegisterPropertySchema(tempFile);
+						int error = Win32.PSRegisterPropertySchema(tempFile);
 						File.Delete(tempFile);
 					}
 				}
@@ -222,43 +235,43 @@ namespace LogicNP.EZShellExtensions {
 
 					properties = ExtractCanonicalNames(handler.GetPropertiesFullDetails());
 					if (properties != null) {
-						ComInterop.WriteValue(progidRegistryKey, "FullDetails", properties);
+						Win32.BackupRegistryValue(progidRegistryKey, "FullDetails", properties);
 						progidRegistryKey.SetValue("FullDetails", properties);
 					}
 
 					properties = ExtractCanonicalNames(handler.GetPropertiesPreviewDetails());
 					if (properties != null) {
-						ComInterop.WriteValue(progidRegistryKey, "PreviewDetails", properties);
+						Win32.BackupRegistryValue(progidRegistryKey, "PreviewDetails", properties);
 						progidRegistryKey.SetValue("PreviewDetails", properties);
 					}
 
 					properties = ExtractCanonicalNames(handler.GetPropertiesPreviewTitle());
 					if (properties != null) {
-						ComInterop.WriteValue(progidRegistryKey, "PreviewTitle", properties);
+						Win32.BackupRegistryValue(progidRegistryKey, "PreviewTitle", properties);
 						progidRegistryKey.SetValue("PreviewTitle", properties);
 					}
 
 					properties = ExtractCanonicalNames(handler.GetPropertiesTileInfo());
 					if (properties != null) {
-						ComInterop.WriteValue(progidRegistryKey, "TileInfo", properties);
+						Win32.BackupRegistryValue(progidRegistryKey, "TileInfo", properties);
 						progidRegistryKey.SetValue("TileInfo", properties);
 					}
 
 					properties = ExtractCanonicalNames(handler.GetPropertiesExtendedTileInfo());
 					if (properties != null) {
-						ComInterop.WriteValue(progidRegistryKey, "ExtendedTileInfo", properties);
+						Win32.BackupRegistryValue(progidRegistryKey, "ExtendedTileInfo", properties);
 						progidRegistryKey.SetValue("ExtendedTileInfo", properties);
 					}
 
 					properties = ExtractCanonicalNames(handler.GetPropertiesInfoTip());
 					if (properties != null) {
-						ComInterop.WriteValue(progidRegistryKey, "InfoTip", properties);
+						Win32.BackupRegistryValue(progidRegistryKey, "InfoTip", properties);
 						progidRegistryKey.SetValue("InfoTip", properties);
 					}
 
 					properties = ExtractCanonicalNames(handler.GetPropertiesQuickTip());
 					if (properties != null) {
-						ComInterop.WriteValue(progidRegistryKey, "QuickTip", properties);
+						Win32.BackupRegistryValue(progidRegistryKey, "QuickTip", properties);
 						progidRegistryKey.SetValue("QuickTip", properties);
 					}
 				}
@@ -268,7 +281,7 @@ namespace LogicNP.EZShellExtensions {
 					propertiesRegistryKey.Close();
 				}
 
-				ComInterop.NotifyShellChange(t);
+				Win32.ExtensionAddApproved(t);
 			}
 		}
 
@@ -290,7 +303,7 @@ namespace LogicNP.EZShellExtensions {
 
 				// Property Handlers
 				using (RegistryKey propertiesRegistryKey = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Classes\" + target.fileExtension)) {
-					ComInterop.DeleteValue(propertiesRegistryKey, string.Empty);
+					Win32.RestoreRegistryValue(propertiesRegistryKey, string.Empty);
 				}
 
 				if (handler.HasUserDefinedProperties()) {
@@ -307,7 +320,7 @@ namespace LogicNP.EZShellExtensions {
 								fileStream.Write(buffer, 0, count);
 						}
 
-						int error = ComInterop.UnregisterPropertySchema(tempFile);
+						int error = Win32.PSUnregisterPropertySchema(tempFile);
 						File.Delete(tempFile);
 					}
 				}
@@ -316,16 +329,16 @@ namespace LogicNP.EZShellExtensions {
 
 				using (RegistryKey progidRegistryKey = Registry.ClassesRoot.CreateSubKey(progid)) {
 
-					ComInterop.DeleteValue(progidRegistryKey, "FullDetails");
-					ComInterop.DeleteValue(progidRegistryKey, "PreviewDetails");
-					ComInterop.DeleteValue(progidRegistryKey, "PreviewTitle");
-					ComInterop.DeleteValue(progidRegistryKey, "TileInfo");
-					ComInterop.DeleteValue(progidRegistryKey, "ExtendedTileInfo");
-					ComInterop.DeleteValue(progidRegistryKey, "InfoTip");
-					ComInterop.DeleteValue(progidRegistryKey, "QuickTip");
+					Win32.RestoreRegistryValue(progidRegistryKey, "FullDetails");
+					Win32.RestoreRegistryValue(progidRegistryKey, "PreviewDetails");
+					Win32.RestoreRegistryValue(progidRegistryKey, "PreviewTitle");
+					Win32.RestoreRegistryValue(progidRegistryKey, "TileInfo");
+					Win32.RestoreRegistryValue(progidRegistryKey, "ExtendedTileInfo");
+					Win32.RestoreRegistryValue(progidRegistryKey, "InfoTip");
+					Win32.RestoreRegistryValue(progidRegistryKey, "QuickTip");
 				}
 
-				ComInterop.NotifyShellRemoval(t);
+				Win32.ExtensionRemoveApproved(t);
 			}
 		}
 
@@ -360,17 +373,17 @@ namespace LogicNP.EZShellExtensions {
 		int ISettingsStore.SetValue(string filePath, uint grfMode) {
 
 			if ((grfMode & 2) != 0)
-				return ComInterop.AccessDenied;
+				return Win32.STG_E_ACCESSDENIED;
 
 			if (targetFile != null)
-				return ComInterop.HResultFromWin32(ComInterop.AlreadyInitialized);
+				return Win32.HRESULT_FROM_WIN32(Win32.ERROR_ALREADY_INITIALIZED);
 
 			this.targetFile = filePath;
 
 			if (properties == null) {
 
 				if (!OnInitialize())
-					return ComInterop.Fail;
+					return Win32.E_FAIL;
 
 				InitializeProperties();
 			}

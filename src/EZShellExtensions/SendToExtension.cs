@@ -88,10 +88,10 @@ namespace LogicNP.EZShellExtensions
 			rkCLSIDExt = Registry.ClassesRoot.CreateSubKey(strProgID);
 			rkCLSIDExt.SetValue("IsShortcut", string.Empty);
 
-			ComInterop.SetFilemenuExt(t);
+			Win32.ExtensionAddApproved(t);
 
 			// notice the system 
-			ComInterop.SHChangeNotify(0x08000000, 0, System.IntPtr.Zero, System.IntPtr.Zero);
+			Win32.SHChangeNotify(0x08000000, 0, System.IntPtr.Zero, System.IntPtr.Zero);
 		}
 		
 		/// <summary>
@@ -130,10 +130,10 @@ namespace LogicNP.EZShellExtensions
 
 			Registry.ClassesRoot.DeleteSubKey(strProgID + @"\CLSID", false);
 
-			ComInterop.RemoveFilemenuExt(t);
+			Win32.ExtensionRemoveApproved(t);
 
 			// notice the system
-			ComInterop.SHChangeNotify(0x08000000, 0, System.IntPtr.Zero, System.IntPtr.Zero);
+			Win32.SHChangeNotify(0x08000000, 0, System.IntPtr.Zero, System.IntPtr.Zero);
 		}
 
 		#endregion

@@ -6,6 +6,15 @@ namespace LogicNP.EZShellExtensions {
 		internal string labelValue;
 		internal bool allowMultiple;
 
+		/// <summary>
+		/// Creates a property that the extension defines itself.
+		/// </summary>
+		/// <param name="canonicalName">The canonical name of the property (e.g. "MyCompany.Document.WordCount").</param>
+		public UserDefinedProperty(string canonicalName) {
+
+			canonicalText = canonicalName;
+		}
+
 		public string Description {
 
 			get{ return descriptionText; }

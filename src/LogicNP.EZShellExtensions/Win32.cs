@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Text;
 using System.Runtime.InteropServices;
 using LogicNP.EZShellExtensions.Interop;
+using Interop;
 
 namespace LogicNP.EZShellExtensions
 {

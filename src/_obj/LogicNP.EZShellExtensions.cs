@@ -294,6 +294,38 @@ namespace LogicNP.EZShellExtensions
 }
 namespace LogicNP.EZShellExtensions
 {
+    internal struct MENUITEMINFO
+    {
+        internal uint cbSize;
+        internal uint fMask;
+        internal uint fType;
+        internal uint fState;
+        internal uint wID;
+        internal IntPtr hSubMenu;
+        internal IntPtr hbmpChecked;
+        internal IntPtr hbmpUnchecked;
+        internal IntPtr dwItemData;
+        internal IntPtr dwTypeData;
+        internal uint cch;
+        internal IntPtr hbmpItem;
+    }
+}
+namespace LogicNP.EZShellExtensions
+{
+    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
+    internal struct OSVERSIONINFO
+    {
+        internal uint dwOSVersionInfoSize;
+        internal uint dwMajorVersion;
+        internal uint dwMinorVersion;
+        internal uint dwBuildNumber;
+        internal uint dwPlatformId;
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 128)]
+        internal string szCSDVersion;
+    }
+}
+namespace LogicNP.EZShellExtensions
+{
     internal struct MSG
     {
         internal IntPtr hwnd;

@@ -135,6 +135,14 @@ internal enum StepMode : int
   Double = 2,
 }
 
+internal struct BindingInfo
+{
+}
+
+internal struct SourceInfo
+{
+}
+
 [ComVisible(false)]
 [ComImport]
 [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]

@@ -1,0 +1,76 @@
+using System;
+using Interop;
+
+namespace LogicNP.EZShellExtensions
+{
+	/// <summary>
+	/// Base class for context menu shell extensions.
+	/// </summary>
+	public class ContextMenuExtension : IConnectable, IContextMenuBasic
+	{
+		internal ShellMenuData menuData;
+
+		/// <summary>
+		/// Constructor
+		/// </summary>
+		public ContextMenuExtension()
+		{
+		}
+
+		/// <summary>
+		/// Override to add the items of the extension to the shell's menu.
+		/// </summary>
+		/// <param name="menu">The shell's menu.</param>
+		protected virtual void OnGetMenuItems(ShellMenu menu)
+		{
+		}
+
+		/// <summary>
+		/// Override to run a menu item of the extension that the user chose.
+		/// </summary>
+		/// <param name="item">The item chosen.</param>
+		protected virtual void OnExecuteMenuItem(ShellMenuItem item)
+		{
+		}
+
+		// IShellExtInit.Initialize
+		int IConnectable.Connect(IntPtr folder, IntPtr dataObject, IntPtr registryKey)
+		{
+			return Win32.S_OK;
+		}
+
+		int IContextMenuBasic.QueryContextMenu(IntPtr menu, int indexMenu, int firstCommand, int lastCommand, QueryContextMenuFlags flags)
+		{
+			menuData = new ShellMenuData();
+			menuData.firstCmdID = firstCommand;
+			menuData.currCmdID = firstCommand;
+			menuData.hMenu = menu;
+
+			if ((flags & QueryContextMenuFlags.DefaultOnly) == 0)
+				OnGetMenuItems(new ShellMenu(menuData, menu, indexMenu));
+
+			return menuData.currCmdID - menuData.firstCmdID;
+		}
+
+		// IContextMenu.InvokeCommand
+		int IContextMenuBasic.GetMenuInfo(ref InvokeCommandInfo info)
+		{
+			// A verb string is not a command offset.
+			if (((long)info.Verb >> 16) != 0 || menuData == null)
+				return Win32.E_FAIL;
+
+			ShellMenuItem item = menuData.MenuItemFromCmdIDRelative((int)info.Verb);
+			if (item == null)
+				return Win32.E_FAIL;
+
+			OnExecuteMenuItem(item);
+			return Win32.S_OK;
+		}
+
+		// IContextMenu.GetCommandString
+		int IContextMenuBasic.InvokeCommand(IntPtr command, ShellFlags type, IntPtr reserved, IntPtr name, int maxChars)
+		{
+			return Win32.E_NOTIMPL;
+		}
+	}
+}

@@ -1,0 +1,4 @@
+namespace LogicNP.EZShellExtensions {
+    class InfoTipExtension {
+    }
+}
