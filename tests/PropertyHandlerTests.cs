@@ -1,0 +1,174 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Xml;
+using Interop;
+using Microsoft.Win32;
+using Xunit;
+
+namespace LogicNP.EZShellExtensions.Tests
+{
+	[Guid("5C1A3D2E-7B44-4F0A-9E61-2F1D8C0B7A03")]
+	[TargetExtension(".eztest", true)]
+	public class CountHandler : PropertyHandler
+	{
+		internal static bool refuse;
+		internal UserDefinedProperty lines = new UserDefinedProperty("EZTest.LineCount") { Description = "Lines of text", LabelText = "Lines" };
+		internal UserDefinedProperty words = new UserDefinedProperty("EZTest.WordCount") { Description = "Words of text", LabelText = "Words" };
+
+		protected override Property[] GetProperties()
+		{
+			return new Property[] { lines, words };
+		}
+
+		protected override bool OnInitialize()
+		{
+			return !refuse;
+		}
+
+		protected override object GetPropertyValue(Property property)
+		{
+			string text = File.ReadAllText(TargetFile);
+			if (property == lines)
+				return text.Split('\n').Length;
+			return text.Split(new char[] { ' ', '\n' }, StringSplitOptions.RemoveEmptyEntries).Length;
+		}
+
+		internal Stream Schema()
+		{
+			return GetPropertyDescriptionSchema();
+		}
+	}
+
+	public unsafe class PropertyHandlerTests : IDisposable
+	{
+		string file = Path.GetTempFileName();
+
+		public PropertyHandlerTests()
+		{
+			File.WriteAllText(file, "one two\nthree");
+		}
+
+		public void Dispose()
+		{
+			File.Delete(file);
+			CountHandler.refuse = false;
+		}
+
+		static object GetValue(IItemList store, TypedId key)
+		{
+			IntPtr pv = Marshal.AllocHGlobal(24);
+			try
+			{
+				Assert.Equal(0, store.Insert(&key, pv));
+				return Marshal.GetObjectForNativeVariant(pv);
+			}
+			finally
+			{
+				Marshal.FreeHGlobal(pv);
+			}
+		}
+
+		[Fact]
+		public void ReadsTheValuesOfTheFile()
+		{
+			CountHandler handler = new CountHandler();
+			IItemList store = handler;
+			Assert.Equal(0, ((ISettingsStore)handler).SetValue(file, 0));
+			Assert.Equal(file, handler.TargetFile);
+
+			uint count;
+			Assert.Equal(0, store.GetCount(&count));
+			Assert.Equal(2u, count);
+
+			TypedId key;
+			Assert.Equal(0, store.GetItem(0, &key));
+			Assert.Equal(typeof(CountHandler).GUID, key.Guid);
+			Assert.Equal(10u, key.Tag);
+			Assert.Equal(2, GetValue(store, key));
+
+			Assert.Equal(0, store.GetItem(1, &key));
+			Assert.Equal(11u, key.Tag);
+			Assert.Equal(3, GetValue(store, key));
+
+			key.Tag = 99;
+			Assert.Null(GetValue(store, key));
+			Assert.Equal(Win32.E_INVALIDARG, store.GetItem(2, &key));
+		}
+
+		[Fact]
+		public void IsReadOnlyAndInitializedOnce()
+		{
+			CountHandler handler = new CountHandler();
+			IItemList store = handler;
+			TypedId key = new TypedId();
+			Assert.Equal(Win32.STG_E_ACCESSDENIED, ((ISettingsStore)handler).SetValue(file, Win32.STGM_READWRITE));
+			Assert.Equal(0, ((ISettingsStore)handler).SetValue(file, 0));
+			Assert.Equal(Win32.HRESULT_FROM_WIN32(Win32.ERROR_ALREADY_INITIALIZED), ((ISettingsStore)handler).SetValue(file, 0));
+			Assert.Equal(Win32.STG_E_ACCESSDENIED, store.Remove(&key, IntPtr.Zero));
+			Assert.Equal(Win32.STG_E_ACCESSDENIED, store.Clear());
+			Assert.Equal(Win32.S_FALSE, ((IHandleHolder)handler).Refresh(&key));
+		}
+
+		[Fact]
+		public void FailsWhenOnInitializeRefuses()
+		{
+			CountHandler.refuse = true;
+			Assert.Equal(Win32.E_FAIL, ((ISettingsStore)new CountHandler()).SetValue(file, 0));
+		}
+
+		[Fact]
+		public void SchemaDescribesEachUserDefinedProperty()
+		{
+			CountHandler handler = new CountHandler();
+			((ISettingsStore)handler).SetValue(file, 0);
+			XmlDocument document = new XmlDocument();
+			using (Stream schema = handler.Schema())
+			{
+				schema.Position = 0;
+				document.Load(schema);
+			}
+
+			XmlElement[] descriptions = document.DocumentElement.FirstChild.ChildNodes.Cast<XmlElement>().ToArray();
+			Assert.Equal(new[] { "EZTest.LineCount", "EZTest.WordCount" }, descriptions.Select(d => d.GetAttribute("name")));
+			Assert.Equal(typeof(CountHandler).GUID.ToString("B"), descriptions[1].GetAttribute("formatID"));
+			Assert.Equal("11", descriptions[1].GetAttribute("propID"));
+			Assert.Equal("Words of text", descriptions[1]["description"].InnerText);
+			Assert.Equal("Words", descriptions[1]["labelInfo"].GetAttribute("label"));
+		}
+
+		[Fact]
+		public void RegistersTheListsAndRestoresTheOldHandler()
+		{
+			Type t = typeof(CountHandler);
+			string guid = t.GUID.ToString("B");
+			using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Classes\.eztest"))
+				key.SetValue("", "OldHandler");
+			try
+			{
+				PropertyHandler.RegisterExtension(t);
+				Assert.Equal(guid, RegistrationTests.Value(Registry.LocalMachine, @"SOFTWARE\Classes\.eztest", ""));
+				Assert.Equal("OldHandler", RegistrationTests.Value(Registry.LocalMachine, @"SOFTWARE\Classes\.eztest", "EZShellExtensionsOld"));
+				Assert.Equal("eztestfile", RegistrationTests.Value(Registry.ClassesRoot, ".eztest", ""));
+				Assert.Equal("prop:EZTest.LineCount;EZTest.WordCount", RegistrationTests.Value(Registry.ClassesRoot, "eztestfile", "PreviewDetails"));
+				Assert.Equal("prop:EZTest.LineCount;EZTest.WordCount", RegistrationTests.Value(Registry.ClassesRoot, "eztestfile", "QuickTip"));
+				Assert.Null(RegistrationTests.Value(Registry.ClassesRoot, "eztestfile", "FullDetails"));
+				Assert.Equal(1, RegistrationTests.Value(Registry.ClassesRoot, @"PropertySystem\PropertyHandlers\" + guid, "IsRestricted"));
+
+				PropertyHandler.UnRegisterExtension(t);
+				Assert.Equal("OldHandler", RegistrationTests.Value(Registry.LocalMachine, @"SOFTWARE\Classes\.eztest", ""));
+				Assert.Null(RegistrationTests.Value(Registry.ClassesRoot, "eztestfile", "PreviewDetails"));
+			}
+			finally
+			{
+				Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\Classes\.eztest", false);
+				Registry.ClassesRoot.DeleteSubKeyTree(".eztest", false);
+				Registry.ClassesRoot.DeleteSubKeyTree("eztestfile", false);
+				Registry.ClassesRoot.DeleteSubKeyTree(@"PropertySystem\PropertyHandlers\" + guid, false);
+				using (RegistryKey key = Registry.LocalMachine.CreateSubKey(RegistrationTests.Approved))
+					key.DeleteValue(guid, false);
+			}
+		}
+	}
+}
