@@ -56,7 +56,7 @@ namespace LogicNP.EZShellExtensions
 		int IContextMenuBasic.GetMenuInfo(ref InvokeCommandInfo info)
 		{
 			// A verb string is not a command offset.
-			if (((long)info.Verb >> 16) != 0 || menuData == null)
+			if (((long)info.Verb >> 16) != 0)
 				return Win32.E_FAIL;
 
 			ShellMenuItem item = menuData.MenuItemFromCmdIDRelative((int)info.Verb);
