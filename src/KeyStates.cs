@@ -9,7 +9,7 @@ namespace LogicNP.EZShellExtensions
 		RightButton = 0x00000002,
 		Shift = 0x00000004,
 		Control = 0x00000008,
-		MedButton = 0x0000000A,
-		Alt = 0x00000014
+		MedButton = 0x00000010,
+		Alt = 0x00000020
 	}
 }

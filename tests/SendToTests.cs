@@ -14,10 +14,12 @@ namespace LogicNP.EZShellExtensions.Tests
 	public class RecordingSendTo : SendToExtension
 	{
 		internal string[] entered, dropped;
+		internal KeyStates keys;
 
 		protected override DragDropEffects OnDragEnter(DragDropEventArgs e)
 		{
 			entered = e.Files;
+			keys = e.KeyStates;
 			return base.OnDragEnter(e);
 		}
 
@@ -54,6 +56,22 @@ namespace LogicNP.EZShellExtensions.Tests
 			Assert.Equal(0, target.Drop(data, 0, new Coordinate(), &effect));
 			Assert.Equal((int)DragDropEffects.Copy, effect);
 			Assert.Equal(new[] { "/tmp/a.txt", "/tmp/b é.txt" }, extension.dropped);
+			Marshal.Release(data);
+		}
+
+		[Fact]
+		public void ReadsTheMouseButtonsAndKeysHeld()
+		{
+			RecordingSendTo extension = new RecordingSendTo();
+			IDropTarget target = extension;
+			IntPtr data = Marshal.GetIUnknownForObject(new FileDataObject("/tmp/a.txt"));
+			int effect = 0;
+
+			// MK_RBUTTON | MK_CONTROL, then MK_MBUTTON | MK_ALT, as the shell sends them
+			target.DragEnter(data, (KeyStates)0x0A, new Coordinate(), &effect);
+			Assert.False(extension.keys.HasFlag(KeyStates.MedButton));
+			target.DragEnter(data, (KeyStates)0x30, new Coordinate(), &effect);
+			Assert.True(extension.keys.HasFlag(KeyStates.MedButton) && extension.keys.HasFlag(KeyStates.Alt));
 			Marshal.Release(data);
 		}
 
