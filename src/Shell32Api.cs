@@ -50,7 +50,7 @@ namespace Interop
 		internal System.Drawing.Point Anchor;
 		internal System.Drawing.Point Corner;
 		internal System.Drawing.Point Location;
-		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 255)]
+		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 256)]
 		internal string Text;
 		internal int Id;
 		internal int Style;

@@ -368,7 +368,7 @@ namespace LogicNP.EZShellExtensions
 		///<param name="Destination">Pointer to the destination memory block to copy to.</param>
 		///<param name="Source">Pointer to the source memory block to copy from. </param>
 		///<param name="Length">Size, in bytes, to copy.</param>
-		[DllImport("kernel32", EntryPoint = "CopyMemory")]
+		[DllImport("kernel32", EntryPoint = "RtlMoveMemory")]
 		internal static extern void CopyMemory(IntPtr Destination, IntPtr Source, int Length);
 
 		[DllImport("shell32.dll", ExactSpelling = true)]

@@ -85,7 +85,7 @@ namespace LogicNP.EZShellExtensions
             );
 
         void GetViewStateStream(
-            long grfMode,
+            uint grfMode,
             IntPtr ppStrm
             );
 
