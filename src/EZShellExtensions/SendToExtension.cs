@@ -87,6 +87,7 @@ namespace LogicNP.EZShellExtensions
 			// mark the file type as a shortcut
 			rkCLSIDExt = Registry.ClassesRoot.CreateSubKey(strProgID);
 			rkCLSIDExt.SetValue("IsShortcut", string.Empty);
+			rkCLSIDExt.Close();
 
 			Win32.ExtensionAddApproved(t);
 
@@ -129,6 +130,9 @@ namespace LogicNP.EZShellExtensions
 			string strProgID = attrTargetExt.ProgID;
 
 			Registry.ClassesRoot.DeleteSubKey(strProgID + @"\CLSID", false);
+			Registry.ClassesRoot.DeleteSubKey(strProgID + @"\DefaultIcon", false);
+			using (RegistryKey rkProgID = Registry.ClassesRoot.OpenSubKey(strProgID, true))
+				if (rkProgID != null) rkProgID.DeleteValue("IsShortcut", false);
 
 			Win32.ExtensionRemoveApproved(t);
 
