@@ -23,6 +23,7 @@ namespace LogicNP.EZShellExtensions.Example
 
 		const string CopyHooks = @"Directory\shellex\CopyHookHandlers";
 		const string BackgroundMenus = @"Directory\Background\shellex\ContextMenuHandlers";
+		const string PropertyHandlers = @"SOFTWARE\Microsoft\Windows\CurrentVersion\PropertySystem\PropertyHandlers";
 		const string ControlPanel = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Explorer\ControlPanel\NameSpace";
 		const string Approved = @"Software\Microsoft\Windows\CurrentVersion\Shell Extensions\Approved";
 		const string OpenEntry = ",OpenControlPanelItem \"";
@@ -114,7 +115,7 @@ namespace LogicNP.EZShellExtensions.Example
 			string panel = typeof(SamplePanel).GUID.ToString("B");
 			Print(Registry.ClassesRoot, CopyHooks + @"\EZSampleCopyHook");
 			Print(Registry.ClassesRoot, BackgroundMenus + @"\EZSampleMenu");
-			Print(Registry.LocalMachine, @"SOFTWARE\Classes\.txt");
+			Print(Registry.LocalMachine, PropertyHandlers + @"\.txt");
 			Print(Registry.ClassesRoot, ProgID(".txt"));
 			Print(Registry.ClassesRoot, @"PropertySystem\PropertyHandlers\" + handler);
 			Print(Registry.LocalMachine, ControlPanel + @"\" + panel);
@@ -246,7 +247,7 @@ namespace LogicNP.EZShellExtensions.Example
 		{
 			string extension = Path.GetExtension(file);
 			string clsid;
-			using (RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Classes\" + extension))
+			using (RegistryKey key = Registry.LocalMachine.OpenSubKey(PropertyHandlers + @"\" + extension))
 				clsid = key == null ? null : key.GetValue("") as string;
 			string list;
 			using (RegistryKey key = Registry.ClassesRoot.OpenSubKey(ProgID(extension)))

@@ -143,13 +143,19 @@ namespace LogicNP.EZShellExtensions.Tests
 		{
 			Type t = typeof(CountHandler);
 			string guid = t.GUID.ToString("B");
-			using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Classes\.eztest"))
+			string handlers = @"SOFTWARE\Microsoft\Windows\CurrentVersion\PropertySystem\PropertyHandlers\.eztest";
+			string schema = Path.Combine(Path.GetDirectoryName(t.Assembly.Location), t.FullName + ".propdesc");
+			using (RegistryKey key = Registry.LocalMachine.CreateSubKey(handlers))
 				key.SetValue("", "OldHandler");
+			using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Classes\.eztest"))
+				key.SetValue("", "eztestfile");
 			try
 			{
 				PropertyHandler.RegisterExtension(t);
-				Assert.Equal(guid, RegistrationTests.Value(Registry.LocalMachine, @"SOFTWARE\Classes\.eztest", ""));
-				Assert.Equal("OldHandler", RegistrationTests.Value(Registry.LocalMachine, @"SOFTWARE\Classes\.eztest", "EZShellExtensionsOld"));
+				Assert.Equal(guid, RegistrationTests.Value(Registry.LocalMachine, handlers, ""));
+				Assert.Equal("OldHandler", RegistrationTests.Value(Registry.LocalMachine, handlers, "EZShellExtensionsOld"));
+				Assert.Equal("eztestfile", RegistrationTests.Value(Registry.LocalMachine, @"SOFTWARE\Classes\.eztest", ""));
+				Assert.Contains("EZTest.WordCount", File.ReadAllText(schema));
 				Assert.Equal("eztestfile", RegistrationTests.Value(Registry.ClassesRoot, ".eztest", ""));
 				Assert.Equal("prop:EZTest.LineCount;EZTest.WordCount", RegistrationTests.Value(Registry.ClassesRoot, "eztestfile", "PreviewDetails"));
 				Assert.Equal("prop:EZTest.LineCount;EZTest.WordCount", RegistrationTests.Value(Registry.ClassesRoot, "eztestfile", "QuickTip"));
@@ -157,11 +163,13 @@ namespace LogicNP.EZShellExtensions.Tests
 				Assert.Equal(1, RegistrationTests.Value(Registry.ClassesRoot, @"PropertySystem\PropertyHandlers\" + guid, "IsRestricted"));
 
 				PropertyHandler.UnRegisterExtension(t);
-				Assert.Equal("OldHandler", RegistrationTests.Value(Registry.LocalMachine, @"SOFTWARE\Classes\.eztest", ""));
+				Assert.Equal("OldHandler", RegistrationTests.Value(Registry.LocalMachine, handlers, ""));
+				Assert.False(File.Exists(schema));
 				Assert.Null(RegistrationTests.Value(Registry.ClassesRoot, "eztestfile", "PreviewDetails"));
 			}
 			finally
 			{
+				Registry.LocalMachine.DeleteSubKeyTree(handlers, false);
 				Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\Classes\.eztest", false);
 				Registry.ClassesRoot.DeleteSubKeyTree(".eztest", false);
 				Registry.ClassesRoot.DeleteSubKeyTree("eztestfile", false);

@@ -202,7 +202,7 @@ namespace LogicNP.EZShellExtensions {
 			foreach (TargetExtensionAttribute target in TargetExtensionAttribute.GetAttributes(t)) {
 
 				// Property Handlers
-				using (RegistryKey propertiesRegistryKey = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Classes\" + target.fileExtension)) {
+				using (RegistryKey propertiesRegistryKey = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\PropertySystem\PropertyHandlers\" + target.fileExtension)) {
 					Win32.BackupRegistryValue(propertiesRegistryKey, string.Empty, guid);
 					propertiesRegistryKey.SetValue(string.Empty, guid);
 				}
@@ -210,11 +210,9 @@ namespace LogicNP.EZShellExtensions {
 				if (handler.HasUserDefinedProperties()) {
 					using (Stream schemaStream = handler.GetPropertyDescriptionSchema()) {
 						long pos = schemaStream.Seek(0, SeekOrigin.Begin);
-						string tempFile = Path.GetTempFileName();
-						tempFile = Path.Combine(Path.GetDirectoryName(t.Assembly.Location), Path.GetFileName(tempFile));
-						tempFile = tempFile.Replace(".tmp", ".propdesc");
+						string schemaFile = Path.Combine(Path.GetDirectoryName(t.Assembly.Location), t.FullName + ".propdesc");
 
-						using (FileStream fileStream = File.OpenWrite(tempFile)) {
+						using (FileStream fileStream = File.Create(schemaFile)) {
 							byte[] buffer = new byte[1024];
 							int count;
 							while ((count = schemaStream.Read(buffer, 0, buffer.Length)) != 0)
@@ -222,8 +220,8 @@ namespace LogicNP.EZShellExtensions {
 							fileStream.Close();
 						}
 
-						int error = Win32.PSRegisterPropertySchema(tempFile);
-						File.Delete(tempFile);
+						int error = Win32.PSRegisterPropertySchema(schemaFile);
+						Marshal.ThrowExceptionForHR(error);
 					}
 				}
 
@@ -302,26 +300,24 @@ namespace LogicNP.EZShellExtensions {
 			foreach (TargetExtensionAttribute target in TargetExtensionAttribute.GetAttributes(t)) {
 
 				// Property Handlers
-				using (RegistryKey propertiesRegistryKey = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Classes\" + target.fileExtension)) {
+				using (RegistryKey propertiesRegistryKey = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\PropertySystem\PropertyHandlers\" + target.fileExtension)) {
 					Win32.RestoreRegistryValue(propertiesRegistryKey, string.Empty);
 				}
 
 				if (handler.HasUserDefinedProperties()) {
 					using (Stream schemaStream = handler.GetPropertyDescriptionSchema()) {
 						long pos = schemaStream.Seek(0, SeekOrigin.Begin);
-						string tempFile = Path.GetTempFileName();
-						tempFile = Path.Combine(Path.GetDirectoryName(t.Assembly.Location), Path.GetFileName(tempFile));
-						tempFile = tempFile.Replace(".tmp", ".propdesc");
+						string schemaFile = Path.Combine(Path.GetDirectoryName(t.Assembly.Location), t.FullName + ".propdesc");
 
-						using (FileStream fileStream = File.OpenWrite(tempFile)) {
+						using (FileStream fileStream = File.Create(schemaFile)) {
 							byte[] buffer = new byte[1024];
 							int count;
 							while ((count = schemaStream.Read(buffer, 0, buffer.Length)) != 0)
 								fileStream.Write(buffer, 0, count);
 						}
 
-						int error = Win32.PSUnregisterPropertySchema(tempFile);
-						File.Delete(tempFile);
+						int error = Win32.PSUnregisterPropertySchema(schemaFile);
+						File.Delete(schemaFile);
 					}
 				}
 
