@@ -53,6 +53,8 @@ namespace LogicNP.EZShellExtensions.Example
 			public int pid;
 		}
 
+		[DllImport("shell32.dll", CharSet = CharSet.Auto)] static extern IntPtr ILCreateFromPath(string path);
+		[DllImport("shell32.dll")] static extern void ILFree(IntPtr pidl);
 		[DllImport("user32.dll")] static extern IntPtr CreatePopupMenu();
 		[DllImport("user32.dll")] static extern int DestroyMenu(IntPtr hMenu);
 		[DllImport("user32.dll")] static extern int GetMenuItemCount(IntPtr hMenu);
@@ -79,7 +81,7 @@ namespace LogicNP.EZShellExtensions.Example
 						break;
 					return Properties(Path.GetFullPath(rest[0]));
 				case "menu":
-					return Menu(rest.Length > 0 ? int.Parse(rest[0]) : 0);
+					return Menu(rest.Length > 0 ? int.Parse(rest[0]) : 0, rest.Length > 1 ? Path.GetFullPath(rest[1]) : Directory.GetCurrentDirectory());
 				case "sendto":
 					if (rest.Length == 0)
 						break;
@@ -88,7 +90,7 @@ namespace LogicNP.EZShellExtensions.Example
 					return OpenControlPanelItems();
 			}
 			Console.WriteLine("usage: Example.exe register | unregister | copy <operation> <source> [<destination>] [--ansi]");
-			Console.WriteLine("                   | properties <file> | menu [<item number>] | sendto <file>... | cpl");
+			Console.WriteLine("                   | properties <file> | menu [<item number> [<folder>]] | sendto <file>... | cpl");
 			Console.WriteLine("operations: move, copy, delete, rename");
 			return 2;
 		}
@@ -205,18 +207,20 @@ namespace LogicNP.EZShellExtensions.Example
 			return 0;
 		}
 
-		static int Menu(int choice)
+		// The folder whose background was clicked is handed to each menu as an item id list.
+		static int Menu(int choice, string folder)
 		{
 			Guid[] menus = Handlers(BackgroundMenus);
 			if (menus.Length == 0)
 				Console.WriteLine("No directory background menu is registered: run register first.");
 			IntPtr hMenu = CreatePopupMenu();
+			IntPtr pidlFolder = ILCreateFromPath(folder);
 			int first = 1;
 			foreach (Guid clsid in menus)
 			{
 				IntPtr unknown = Create(clsid);
 				IntPtr init = Query(unknown, IID_IShellExtInit);
-				Method<ShellExtInitialize>(init, 3)(init, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero);
+				Method<ShellExtInitialize>(init, 3)(init, pidlFolder, IntPtr.Zero, IntPtr.Zero);
 				IntPtr menu = Query(unknown, IID_IContextMenu);
 				int used = Method<QueryContextMenu>(menu, 3)(menu, hMenu, GetMenuItemCount(hMenu), first, 0x7fff, 0);
 				if (choice > 0 && choice <= GetMenuItemCount(hMenu) && GetMenuItemID(hMenu, choice - 1) - first < used)
@@ -238,6 +242,7 @@ namespace LogicNP.EZShellExtensions.Example
 				}
 			}
 			DestroyMenu(hMenu);
+			ILFree(pidlFolder);
 			return 0;
 		}
 

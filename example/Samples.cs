@@ -41,7 +41,7 @@ namespace LogicNP.EZShellExtensions.Example
 
 		protected override void OnExecuteMenuItem(ShellMenuItem item)
 		{
-			string folder = Directory.GetCurrentDirectory();
+			string folder = TargetFolder;
 			if (item == countItem)
 				Console.WriteLine("{0} holds {1} files", folder, Directory.GetFiles(folder).Length);
 			else

@@ -9,12 +9,21 @@ namespace LogicNP.EZShellExtensions
 	public class ContextMenuExtension : IConnectable, IContextMenuBasic
 	{
 		internal ShellMenuData menuData;
+		internal string targetFolder;
 
 		/// <summary>
 		/// Constructor
 		/// </summary>
 		public ContextMenuExtension()
 		{
+		}
+
+		/// <summary>
+		/// The folder that the shell gave when it initialized the extension.
+		/// </summary>
+		public string TargetFolder
+		{
+			get { return targetFolder; }
 		}
 
 		/// <summary>
@@ -36,6 +45,7 @@ namespace LogicNP.EZShellExtensions
 		// IShellExtInit.Initialize
 		int IConnectable.Connect(IntPtr folder, IntPtr dataObject, IntPtr registryKey)
 		{
+			targetFolder = Win32.SHGetPathFromIDListInt(folder);
 			return Win32.S_OK;
 		}
 

@@ -20,6 +20,30 @@ void SHChangeNotify(int32_t eventId, uint32_t flags, void *item1, void *item2)
 {
 }
 
+/* shell32: an item id list of one item that holds the path (UTF-8), then the zero terminator. */
+void *ILCreateFromPath(const char *path)
+{
+	size_t size = strlen(path) + 1;
+	char *pidl = calloc(1, 2 + size + 2);
+	*(uint16_t *)pidl = (uint16_t)(2 + size);
+	memcpy(pidl + 2, path, size);
+	return pidl;
+}
+
+void ILFree(void *pidl)
+{
+	free(pidl);
+}
+
+int32_t SHGetPathFromIDList(const uint16_t *pidl, char *path)
+{
+	path[0] = 0;
+	if (!pidl || *pidl == 0)
+		return 0;
+	snprintf(path, 260, "%s", (const char *)(pidl + 1));
+	return 1;
+}
+
 /* Writes a UTF-16 string as UTF-8 (characters of the basic plane). */
 static void utf16_to_utf8(const uint16_t *in, char *out, size_t size)
 {

@@ -26,6 +26,9 @@ namespace LogicNP.EZShellExtensions.Tests
 		IntPtr hMenu = Win32.CreatePopupMenu();
 		TwoItemMenu extension = new TwoItemMenu();
 
+		[DllImport("shell32.dll", CharSet = CharSet.Auto)] static extern IntPtr ILCreateFromPath(string path);
+		[DllImport("shell32.dll")] static extern void ILFree(IntPtr pidl);
+
 		public void Dispose()
 		{
 			Win32.DestroyMenu(hMenu);
@@ -65,6 +68,15 @@ namespace LogicNP.EZShellExtensions.Tests
 			Assert.Equal(Win32.S_OK, Invoke((IntPtr)1));
 			Assert.Equal("Second", extension.ran);
 			Assert.Equal(Win32.E_FAIL, Invoke((IntPtr)2));
+		}
+
+		[Fact]
+		public void KnowsTheFolderWhoseBackgroundWasClicked()
+		{
+			IntPtr pidl = ILCreateFromPath("/tmp/a folder");
+			Assert.Equal(0, ((IConnectable)extension).Connect(pidl, IntPtr.Zero, IntPtr.Zero));
+			ILFree(pidl);
+			Assert.Equal("/tmp/a folder", extension.TargetFolder);
 		}
 
 		[Fact]
