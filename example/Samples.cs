@@ -15,7 +15,7 @@ namespace LogicNP.EZShellExtensions.Example
 		// Files whose names end in .keep are not deleted.
 		protected override ShellOperationResult OnShellOperation(ShellOperationEventArgs e)
 		{
-			if (e.Operation == ShellOperations.Delete && e.SourceFile.EndsWith(".keep"))
+			if (e.Operation == ShellOperations.Delete && e.SourceFile.EndsWith(".keep", StringComparison.OrdinalIgnoreCase))
 				return ShellOperationResult.DisallowCurrent;
 			return ShellOperationResult.AllowAll;
 		}
@@ -83,7 +83,7 @@ namespace LogicNP.EZShellExtensions.Example
 		protected override DragDropEffects OnDrop(DragDropEventArgs e)
 		{
 			foreach (string file in e.Files)
-				Console.WriteLine("Received {0} ({1} bytes)", file, new FileInfo(file).Length);
+				Console.WriteLine("Received {0} ({1})", file, Directory.Exists(file) ? "folder" : new FileInfo(file).Length + " bytes");
 			return DragDropEffects.Copy;
 		}
 
