@@ -14,6 +14,7 @@
 #define HRESULT_FILE_NOT_FOUND ((int32_t)0x80070002)
 #define MF_BYPOSITION 0x400
 #define TYMED_HGLOBAL 1
+#define MAX_PATH 260
 
 /* shell32: nothing to notify here. */
 void SHChangeNotify(int32_t eventId, uint32_t flags, void *item1, void *item2)
@@ -40,7 +41,7 @@ int32_t SHGetPathFromIDList(const uint16_t *pidl, char *path)
 	path[0] = 0;
 	if (!pidl || *pidl == 0)
 		return 0;
-	snprintf(path, 260, "%s", (const char *)(pidl + 1));
+	snprintf(path, MAX_PATH, "%s", (const char *)(pidl + 1));
 	return 1;
 }
 
