@@ -12,7 +12,7 @@ namespace LogicNP.EZShellExtensions
 	/// <summary>
 	/// Base class for create a Copy Hook type shell extension.
 	/// </summary>
-	public class CopyHookExtension : IMessageDisplay, IMenuBuilder
+	public class CopyHookExtension : ICopyHookA, ICopyHookW
 	{
 		private const int SHCNE_ASSOCCHANGED = 0x08000000;
 		private const uint SHCNF_IDLIST = 0;
@@ -36,7 +36,7 @@ namespace LogicNP.EZShellExtensions
 		}
 		#region CopyHook Members
 	
-		int IMessageDisplay.Show(IntPtr hwnd, int func, int flags,
+		int ICopyHookA.CopyCallback(IntPtr hwnd, int func, int flags,
 			[MarshalAs(UnmanagedType.LPStr)] string srcFile,
 			int srcAttribs, [MarshalAs(UnmanagedType.LPStr)] string destFile,
 			int destAttribs)
@@ -54,7 +54,7 @@ namespace LogicNP.EZShellExtensions
 		}
 
 		// Unicode entry point
-		int IMenuBuilder.Show(IntPtr hwnd, int func, int flags,
+		int ICopyHookW.CopyCallback(IntPtr hwnd, int func, int flags,
 			[MarshalAs(UnmanagedType.LPWStr)] string srcFile,
 			int srcAttribs, [MarshalAs(UnmanagedType.LPWStr)] string destFile,
 			int destAttribs)

@@ -52,19 +52,19 @@ namespace Interop
 	[ComImport]
 	[Guid("000214FC-0000-0000-C000-000000000046")]
 	[InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
-	internal interface IMenuBuilder
+	internal interface ICopyHookW
 	{
 		[PreserveSig]
-		int Show(
-			IntPtr pIntPtr,
-			int itemIndex,
-			int byPosition,
+		int CopyCallback(
+			IntPtr hwnd,
+			int func,
+			int flags,
 			[MarshalAs(UnmanagedType.LPWStr)]
-			string menuText,
-			int command,
+			string srcFile,
+			int srcAttribs,
 			[MarshalAs(UnmanagedType.LPWStr)]
-			string helpText,
-			int flagsSet);
+			string destFile,
+			int destAttribs);
 	}
 
 	[ComImport, Guid("00000109-0000-0000-C000-000000000046"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]

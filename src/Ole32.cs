@@ -264,10 +264,10 @@ internal interface IEnumItems
 [ComImport]
 [Guid("000214EF-0000-0000-C000-000000000046")]
 [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
-internal interface IMessageDisplay
+internal interface ICopyHookA
 {
   [MethodImpl(MethodImplOptions.PreserveSig)]
-  int Show(nint windowHandle, int operation, int flags, [MarshalAs(UnmanagedType.LPStr)] string sourcePath, int sourceAttributes, [MarshalAs(UnmanagedType.LPStr)] string destinationPath, int destinationAttributes);
+  int CopyCallback(nint windowHandle, int operation, int flags, [MarshalAs(UnmanagedType.LPStr)] string sourcePath, int sourceAttributes, [MarshalAs(UnmanagedType.LPStr)] string destinationPath, int destinationAttributes);
 }
 
 [ComImport]

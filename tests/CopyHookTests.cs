@@ -26,15 +26,15 @@ namespace LogicNP.EZShellExtensions.Tests
 		public void UnicodeCallbackAnswersFromOnShellOperation()
 		{
 			KeepCopyHook hook = new KeepCopyHook();
-			IMenuBuilder shell = hook;
+			ICopyHookW shell = hook;
 
-			Assert.Equal(7, shell.Show(IntPtr.Zero, 3, 0x40, "/tmp/x.keep", (int)FileAttributes.ReadOnly, null, 0));
+			Assert.Equal(7, shell.CopyCallback(IntPtr.Zero, 3, 0x40, "/tmp/x.keep", (int)FileAttributes.ReadOnly, null, 0));
 			Assert.Equal(ShellOperations.Delete, hook.last.Operation);
 			Assert.Equal(ShellOperationFlags.AllowUndo, hook.last.Flags);
 			Assert.Equal("/tmp/x.keep", hook.last.SourceFile);
 			Assert.Equal(FileAttributes.ReadOnly, hook.last.SourceFileAttributes);
 
-			Assert.Equal(6, shell.Show(IntPtr.Zero, 2, 0x10, "/tmp/a", 0, "/tmp/b", (int)FileAttributes.Directory));
+			Assert.Equal(6, shell.CopyCallback(IntPtr.Zero, 2, 0x10, "/tmp/a", 0, "/tmp/b", (int)FileAttributes.Directory));
 			Assert.Equal(ShellOperations.Copy, hook.last.Operation);
 			Assert.Equal(ShellOperationFlags.NoConfirmation, hook.last.Flags);
 			Assert.Equal("/tmp/b", hook.last.DestinationFile);
@@ -44,7 +44,7 @@ namespace LogicNP.EZShellExtensions.Tests
 		[Fact]
 		public void AnsiCallbackShowsTheNagThenAnswers()
 		{
-			IMessageDisplay shell = new KeepCopyHook();
+			ICopyHookA shell = new KeepCopyHook();
 			string shown = null;
 			Timer timer = new Timer { Interval = 200 };
 			timer.Tick += delegate
@@ -60,7 +60,7 @@ namespace LogicNP.EZShellExtensions.Tests
 			};
 			timer.Start();
 
-			Assert.Equal(7, shell.Show(IntPtr.Zero, 3, 0, "/tmp/x.keep", 0, null, 0));
+			Assert.Equal(7, shell.CopyCallback(IntPtr.Zero, 3, 0, "/tmp/x.keep", 0, null, 0));
 			Assert.Equal(EZSE_Resources.MSG_NAG, shown);
 		}
 	}
