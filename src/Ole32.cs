@@ -82,10 +82,10 @@ internal enum StatusCode : int
 [ComImport]
 [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
 [Guid("c8e2d566-186e-4d49-bf41-6909ead56acc")]
-internal interface IHandleHolder
+internal interface IPropertyStoreCapabilities
 {
   [MethodImpl(MethodImplOptions.PreserveSig)]
-  unsafe int Refresh(TypedId* id);
+  unsafe int IsPropertyWritable(LogicNP.EZShellExtensions.PROPERTYKEY* key);
 }
 
 [StructLayout(LayoutKind.Sequential)]

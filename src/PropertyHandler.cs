@@ -11,7 +11,7 @@ namespace LogicNP.EZShellExtensions {
 	/// <summary>
 	/// Implementation for writing a managed property handler extension.
 	/// </summary>
-	public class PropertyHandler : ISettingsStore, IItemList, IHandleHolder {
+	public class PropertyHandler : IInitializeWithFile, IPropertyStore, IPropertyStoreCapabilities {
 
 		protected virtual Property[] GetProperties() {
 
@@ -53,13 +53,13 @@ namespace LogicNP.EZShellExtensions {
 			return GetProperties();
 		}
 
-		unsafe int IItemList.GetCount(uint* cElem) {
+		unsafe int IPropertyStore.GetCount(uint* cElem) {
 
 			*cElem = (uint)properties.Length;
 			return 0;
 		}
 
-		unsafe int IItemList.GetItem(uint whichElem, TypedId* fmtid) {
+		unsafe int IPropertyStore.GetAt(uint whichElem, PROPERTYKEY* propertyKey) {
 
 			int result = 0;
 
@@ -68,8 +68,8 @@ namespace LogicNP.EZShellExtensions {
 				if (whichElem >= properties.Length)
 					return Win32.E_INVALIDARG;
 
-				fmtid->Guid = properties[whichElem].FmtID;
-				fmtid->Tag = (uint)properties[whichElem].PID;
+				propertyKey->fmtid = properties[whichElem].FmtID;
+				propertyKey->pid = (uint)properties[whichElem].PID;
 			}
 			catch {
 				result = Win32.E_FAIL;
@@ -83,17 +83,17 @@ namespace LogicNP.EZShellExtensions {
 			return null;
 		}
 
-		internal unsafe Property FindProperty(TypedId* fmtid) {
+		internal unsafe Property FindProperty(PROPERTYKEY* propertyKey) {
 
 			foreach (Property property in properties)
-				if (property.FmtID == fmtid->Guid)
-					if (property.PID == fmtid->Tag)
+				if (property.FmtID == propertyKey->fmtid)
+					if (property.PID == propertyKey->pid)
 						return property;
 
 			return null;
 		}
 
-		unsafe int IItemList.Insert(TypedId* propertyKey, IntPtr ppropvar) {
+		unsafe int IPropertyStore.GetValue(PROPERTYKEY* propertyKey, IntPtr ppropvar) {
 
 			Property property = FindProperty(propertyKey);
 			object value = property == null ? null : GetPropertyValue(property);
@@ -106,12 +106,12 @@ namespace LogicNP.EZShellExtensions {
 			return 0;
 		}
 
-		unsafe int IItemList.Remove(TypedId* propertyKey, IntPtr ppropvar) {
+		unsafe int IPropertyStore.SetValue(PROPERTYKEY* propertyKey, IntPtr ppropvar) {
 
 			return Win32.STG_E_ACCESSDENIED;
 		}
 
-		int IItemList.Clear() {
+		int IPropertyStore.Commit() {
 
 			return Win32.STG_E_ACCESSDENIED;
 		}
@@ -366,7 +366,7 @@ namespace LogicNP.EZShellExtensions {
 			return true;
 		}
 
-		int ISettingsStore.SetValue(string filePath, uint grfMode) {
+		int IInitializeWithFile.Initialize(string filePath, uint grfMode) {
 
 			if ((grfMode & 2) != 0)
 				return Win32.STG_E_ACCESSDENIED;
@@ -402,7 +402,7 @@ namespace LogicNP.EZShellExtensions {
 			return results;
 		}
 
-		unsafe int IHandleHolder.Refresh(TypedId* propertyKey) {
+		unsafe int IPropertyStoreCapabilities.IsPropertyWritable(PROPERTYKEY* propertyKey) {
 
 			return 1;
 		}

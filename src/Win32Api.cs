@@ -65,10 +65,10 @@ namespace Interop
 	[ComImport]
 	[Guid("b7d14566-0509-4cce-a71f-0a554233bd9b")]
 	[InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
-	internal interface ISettingsStore
+	internal interface IInitializeWithFile
 	{
 		[PreserveSig]
-		int SetValue([MarshalAs(UnmanagedType.LPWStr)] string name, uint value);
+		int Initialize([MarshalAs(UnmanagedType.LPWStr)] string pszFilePath, uint grfMode);
 	}
 
 	[ComImport]

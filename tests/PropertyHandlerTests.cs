@@ -56,12 +56,12 @@ namespace LogicNP.EZShellExtensions.Tests
 			CountHandler.refuse = false;
 		}
 
-		static object GetValue(IItemList store, TypedId key)
+		static object GetValue(IPropertyStore store, PROPERTYKEY key)
 		{
 			IntPtr pv = Marshal.AllocHGlobal(24);
 			try
 			{
-				Assert.Equal(0, store.Insert(&key, pv));
+				Assert.Equal(0, store.GetValue(&key, pv));
 				return Marshal.GetObjectForNativeVariant(pv);
 			}
 			finally
@@ -74,55 +74,55 @@ namespace LogicNP.EZShellExtensions.Tests
 		public void ReadsTheValuesOfTheFile()
 		{
 			CountHandler handler = new CountHandler();
-			IItemList store = handler;
-			Assert.Equal(0, ((ISettingsStore)handler).SetValue(file, 0));
+			IPropertyStore store = handler;
+			Assert.Equal(0, ((IInitializeWithFile)handler).Initialize(file, 0));
 			Assert.Equal(file, handler.TargetFile);
 
 			uint count;
 			Assert.Equal(0, store.GetCount(&count));
 			Assert.Equal(2u, count);
 
-			TypedId key;
-			Assert.Equal(0, store.GetItem(0, &key));
-			Assert.Equal(typeof(CountHandler).GUID, key.Guid);
-			Assert.Equal(10u, key.Tag);
+			PROPERTYKEY key;
+			Assert.Equal(0, store.GetAt(0, &key));
+			Assert.Equal(typeof(CountHandler).GUID, key.fmtid);
+			Assert.Equal(10u, key.pid);
 			Assert.Equal(2, GetValue(store, key));
 
-			Assert.Equal(0, store.GetItem(1, &key));
-			Assert.Equal(11u, key.Tag);
+			Assert.Equal(0, store.GetAt(1, &key));
+			Assert.Equal(11u, key.pid);
 			Assert.Equal(3, GetValue(store, key));
 
-			key.Tag = 99;
+			key.pid = 99;
 			Assert.Null(GetValue(store, key));
-			Assert.Equal(Win32.E_INVALIDARG, store.GetItem(2, &key));
+			Assert.Equal(Win32.E_INVALIDARG, store.GetAt(2, &key));
 		}
 
 		[Fact]
 		public void IsReadOnlyAndInitializedOnce()
 		{
 			CountHandler handler = new CountHandler();
-			IItemList store = handler;
-			TypedId key = new TypedId();
-			Assert.Equal(Win32.STG_E_ACCESSDENIED, ((ISettingsStore)handler).SetValue(file, Win32.STGM_READWRITE));
-			Assert.Equal(0, ((ISettingsStore)handler).SetValue(file, 0));
-			Assert.Equal(Win32.HRESULT_FROM_WIN32(Win32.ERROR_ALREADY_INITIALIZED), ((ISettingsStore)handler).SetValue(file, 0));
-			Assert.Equal(Win32.STG_E_ACCESSDENIED, store.Remove(&key, IntPtr.Zero));
-			Assert.Equal(Win32.STG_E_ACCESSDENIED, store.Clear());
-			Assert.Equal(Win32.S_FALSE, ((IHandleHolder)handler).Refresh(&key));
+			IPropertyStore store = handler;
+			PROPERTYKEY key = new PROPERTYKEY();
+			Assert.Equal(Win32.STG_E_ACCESSDENIED, ((IInitializeWithFile)handler).Initialize(file, Win32.STGM_READWRITE));
+			Assert.Equal(0, ((IInitializeWithFile)handler).Initialize(file, 0));
+			Assert.Equal(Win32.HRESULT_FROM_WIN32(Win32.ERROR_ALREADY_INITIALIZED), ((IInitializeWithFile)handler).Initialize(file, 0));
+			Assert.Equal(Win32.STG_E_ACCESSDENIED, store.SetValue(&key, IntPtr.Zero));
+			Assert.Equal(Win32.STG_E_ACCESSDENIED, store.Commit());
+			Assert.Equal(Win32.S_FALSE, ((IPropertyStoreCapabilities)handler).IsPropertyWritable(&key));
 		}
 
 		[Fact]
 		public void FailsWhenOnInitializeRefuses()
 		{
 			CountHandler.refuse = true;
-			Assert.Equal(Win32.E_FAIL, ((ISettingsStore)new CountHandler()).SetValue(file, 0));
+			Assert.Equal(Win32.E_FAIL, ((IInitializeWithFile)new CountHandler()).Initialize(file, 0));
 		}
 
 		[Fact]
 		public void SchemaDescribesEachUserDefinedProperty()
 		{
 			CountHandler handler = new CountHandler();
-			((ISettingsStore)handler).SetValue(file, 0);
+			((IInitializeWithFile)handler).Initialize(file, 0);
 			XmlDocument document = new XmlDocument();
 			using (Stream schema = handler.Schema())
 			{
