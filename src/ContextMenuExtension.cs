@@ -6,7 +6,7 @@ namespace LogicNP.EZShellExtensions
 	/// <summary>
 	/// Base class for context menu shell extensions.
 	/// </summary>
-	public class ContextMenuExtension : IConnectable, IContextMenuBasic
+	public class ContextMenuExtension : IShellExtInit, IContextMenu
 	{
 		internal ShellMenuData menuData;
 		internal string targetFolder;
@@ -42,14 +42,13 @@ namespace LogicNP.EZShellExtensions
 		{
 		}
 
-		// IShellExtInit.Initialize
-		int IConnectable.Connect(IntPtr folder, IntPtr dataObject, IntPtr registryKey)
+		int IShellExtInit.Initialize(IntPtr folder, IntPtr dataObject, IntPtr registryKey)
 		{
 			targetFolder = Win32.SHGetPathFromIDListInt(folder);
 			return Win32.S_OK;
 		}
 
-		int IContextMenuBasic.QueryContextMenu(IntPtr menu, int indexMenu, int firstCommand, int lastCommand, QueryContextMenuFlags flags)
+		int IContextMenu.QueryContextMenu(IntPtr menu, int indexMenu, int firstCommand, int lastCommand, QueryContextMenuFlags flags)
 		{
 			menuData = new ShellMenuData();
 			menuData.firstCmdID = firstCommand;
@@ -62,8 +61,7 @@ namespace LogicNP.EZShellExtensions
 			return menuData.currCmdID - menuData.firstCmdID;
 		}
 
-		// IContextMenu.InvokeCommand
-		int IContextMenuBasic.GetMenuInfo(ref InvokeCommandInfo info)
+		int IContextMenu.InvokeCommand(ref InvokeCommandInfo info)
 		{
 			// A verb string is not a command offset.
 			if (((long)info.Verb >> 16) != 0)
@@ -77,8 +75,7 @@ namespace LogicNP.EZShellExtensions
 			return Win32.S_OK;
 		}
 
-		// IContextMenu.GetCommandString
-		int IContextMenuBasic.InvokeCommand(IntPtr command, ShellFlags type, IntPtr reserved, IntPtr name, int maxChars)
+		int IContextMenu.GetCommandString(IntPtr command, ShellFlags type, IntPtr reserved, IntPtr name, int maxChars)
 		{
 			return Win32.E_NOTIMPL;
 		}

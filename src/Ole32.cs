@@ -160,15 +160,6 @@ internal interface IPropertyBag
 }
 
 [ComImport]
-[Guid("000214E8-0000-0000-C000-000000000046")]
-[InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
-internal interface IConnectable
-{
-  [PreserveSig]
-  int Connect(nint folder, nint dataObject, nint registryKey);
-}
-
-[ComImport]
 [Guid("000214eb-0000-0000-c000-000000000046")]
 [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
 internal interface INameParser

@@ -129,17 +129,17 @@ namespace Interop {
     [ComImport]
     [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     [Guid("BCFCE0A0-EC17-11d0-8D10-00A0C90F2719")]
-    internal interface IContextMenuHost {
+    internal interface IContextMenu3 {
         [MethodImpl(MethodImplOptions.PreserveSig)]
         int QueryContextMenu(nint menu, int indexMenu, int firstCommand, int lastCommand, QueryContextMenuFlags flags);
         [MethodImpl(MethodImplOptions.PreserveSig)]
-        int GetMenuInfo(ref InvokeCommandInfo info);
+        int InvokeCommand(ref InvokeCommandInfo info);
         [MethodImpl(MethodImplOptions.PreserveSig)]
-        int InvokeCommand(nint command, ShellFlags type, nint reserved, nint name, int maxChars);
+        int GetCommandString(nint command, ShellFlags type, nint reserved, nint name, int maxChars);
         [MethodImpl(MethodImplOptions.PreserveSig)]
-        int GetCommandText(int message, nint wParam, nint lParam);
+        int HandleMenuMsg(int message, nint wParam, nint lParam);
         [MethodImpl(MethodImplOptions.PreserveSig)]
-        int HandleMenuMessage(int message, nint wParam, nint lParam, nint result);
+        int HandleMenuMsg2(int message, nint wParam, nint lParam, nint result);
     }
 
     internal struct ShellIndexRange {
@@ -154,27 +154,27 @@ namespace Interop {
     [ComImport]
     [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     [Guid("000214F4-0000-0000-C000-000000000046")]
-    internal interface IContextMenuExtended {
+    internal interface IContextMenu2 {
         [MethodImpl(MethodImplOptions.PreserveSig)]
         int QueryContextMenu(nint menu, int indexMenu, int firstCommand, int lastCommand, QueryContextMenuFlags flags);
         [MethodImpl(MethodImplOptions.PreserveSig)]
-        int GetMenuInfo(ref InvokeCommandInfo info);
+        int InvokeCommand(ref InvokeCommandInfo info);
         [MethodImpl(MethodImplOptions.PreserveSig)]
-        int InvokeCommand(nint command, ShellFlags type, nint reserved, nint name, int maxChars);
+        int GetCommandString(nint command, ShellFlags type, nint reserved, nint name, int maxChars);
         [MethodImpl(MethodImplOptions.PreserveSig)]
-        int GetCommandText(int message, nint wParam, nint lParam);
+        int HandleMenuMsg(int message, nint wParam, nint lParam);
     }
 
     [ComImport]
     [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     [Guid("000214E4-0000-0000-C000-000000000046")]
-    internal interface IContextMenuBasic {
+    internal interface IContextMenu {
         [MethodImpl(MethodImplOptions.PreserveSig)]
         int QueryContextMenu(nint menu, int indexMenu, int firstCommand, int lastCommand, QueryContextMenuFlags flags);
         [MethodImpl(MethodImplOptions.PreserveSig)]
-        int GetMenuInfo(ref InvokeCommandInfo info);
+        int InvokeCommand(ref InvokeCommandInfo info);
         [MethodImpl(MethodImplOptions.PreserveSig)]
-        int InvokeCommand(nint command, ShellFlags type, nint reserved, nint name, int maxChars);
+        int GetCommandString(nint command, ShellFlags type, nint reserved, nint name, int maxChars);
     }
 
     [ComImport]

@@ -36,8 +36,8 @@ namespace LogicNP.EZShellExtensions.Tests
 
 		int Query(QueryContextMenuFlags flags)
 		{
-			Assert.Equal(0, ((IConnectable)extension).Connect(IntPtr.Zero, IntPtr.Zero, IntPtr.Zero));
-			return ((IContextMenuBasic)extension).QueryContextMenu(hMenu, 0, 100, 200, flags);
+			Assert.Equal(0, ((IShellExtInit)extension).Initialize(IntPtr.Zero, IntPtr.Zero, IntPtr.Zero));
+			return ((IContextMenu)extension).QueryContextMenu(hMenu, 0, 100, 200, flags);
 		}
 
 		int Invoke(IntPtr verb)
@@ -45,7 +45,7 @@ namespace LogicNP.EZShellExtensions.Tests
 			InvokeCommandInfo info = new InvokeCommandInfo();
 			info.Size = Marshal.SizeOf(info);
 			info.Verb = verb;
-			return ((IContextMenuBasic)extension).GetMenuInfo(ref info);
+			return ((IContextMenu)extension).InvokeCommand(ref info);
 		}
 
 		string Text(int position)
@@ -74,7 +74,7 @@ namespace LogicNP.EZShellExtensions.Tests
 		public void KnowsTheFolderWhoseBackgroundWasClicked()
 		{
 			IntPtr pidl = ILCreateFromPath("/tmp/a folder");
-			Assert.Equal(0, ((IConnectable)extension).Connect(pidl, IntPtr.Zero, IntPtr.Zero));
+			Assert.Equal(0, ((IShellExtInit)extension).Initialize(pidl, IntPtr.Zero, IntPtr.Zero));
 			ILFree(pidl);
 			Assert.Equal("/tmp/a folder", extension.TargetFolder);
 		}
@@ -94,7 +94,7 @@ namespace LogicNP.EZShellExtensions.Tests
 			Assert.Equal(Win32.E_FAIL, Invoke(verb));
 			Marshal.FreeHGlobal(verb);
 			Assert.Null(extension.ran);
-			Assert.Equal(Win32.E_NOTIMPL, ((IContextMenuBasic)extension).InvokeCommand(IntPtr.Zero, ShellFlags.None, IntPtr.Zero, IntPtr.Zero, 0));
+			Assert.Equal(Win32.E_NOTIMPL, ((IContextMenu)extension).GetCommandString(IntPtr.Zero, ShellFlags.None, IntPtr.Zero, IntPtr.Zero, 0));
 		}
 	}
 }
