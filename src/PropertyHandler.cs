@@ -56,12 +56,12 @@ namespace LogicNP.EZShellExtensions {
 		unsafe int IPropertyStore.GetCount(uint* cElem) {
 
 			*cElem = (uint)properties.Length;
-			return 0;
+			return Win32.S_OK;
 		}
 
 		unsafe int IPropertyStore.GetAt(uint whichElem, PROPERTYKEY* propertyKey) {
 
-			int result = 0;
+			int result = Win32.S_OK;
 
 			try {
 
@@ -103,7 +103,7 @@ namespace LogicNP.EZShellExtensions {
 			else
 				Marshal.GetNativeVariantForObject(value, ppropvar);
 
-			return 0;
+			return Win32.S_OK;
 		}
 
 		unsafe int IPropertyStore.SetValue(PROPERTYKEY* propertyKey, IntPtr ppropvar) {
@@ -146,38 +146,36 @@ namespace LogicNP.EZShellExtensions {
 				if (userDefinedProperty != null) {
 
 					XmlElement propertyNode = document.CreateElement("propertyDescription");
-					XmlNode node = root.AppendChild(propertyNode);
+					root.AppendChild(propertyNode);
 
-					XmlAttribute canonicalPropertyName = propertyNode.Attributes.Append(BuildXmlAttribute(document, "name", userDefinedProperty.CanonicalName));
-					XmlAttribute propertySet = propertyNode.Attributes.Append(BuildXmlAttribute(document, "formatID", userDefinedProperty.FmtID.ToString("B")));
-					XmlAttribute propertyID = propertyNode.Attributes.Append(BuildXmlAttribute(document, "propID", userDefinedProperty.PID.ToString()));
+					propertyNode.Attributes.Append(BuildXmlAttribute(document, "name", userDefinedProperty.CanonicalName));
+					propertyNode.Attributes.Append(BuildXmlAttribute(document, "formatID", userDefinedProperty.FmtID.ToString("B")));
+					propertyNode.Attributes.Append(BuildXmlAttribute(document, "propID", userDefinedProperty.PID.ToString()));
 
 					XmlElement descriptionNode = document.CreateElement("description");
 					descriptionNode.InnerText = userDefinedProperty.Description;
-					XmlNode node2 = propertyNode.AppendChild(descriptionNode);
+					propertyNode.AppendChild(descriptionNode);
 
 					XmlElement displayNode = document.CreateElement("displayName");
-					XmlAttribute strongID = displayNode.Attributes.Append(BuildXmlAttribute(document, "baseType", "System.String"));
-					XmlAttribute resourceID1 = displayNode.Attributes.Append(BuildXmlAttribute(document, "resID", "false"));
-					XmlAttribute resourceID2 = displayNode.Attributes.Append(BuildXmlAttribute(document, "vmresID", "0"));
-					XmlNode node3 = propertyNode.AppendChild(displayNode);
+					displayNode.Attributes.Append(BuildXmlAttribute(document, "baseType", "System.String"));
+					displayNode.Attributes.Append(BuildXmlAttribute(document, "resID", "false"));
+					displayNode.Attributes.Append(BuildXmlAttribute(document, "vmresID", "0"));
+					propertyNode.AppendChild(displayNode);
 
 					XmlElement datatypeNode = document.CreateElement("typeInfo");
-					XmlAttribute type = datatypeNode.Attributes.Append(BuildXmlAttribute(document, "type", "String"));
-					XmlAttribute multi = datatypeNode.Attributes.Append(BuildXmlAttribute(document, "multipleValues", "System.String"));
-					XmlAttribute isInnate = datatypeNode.Attributes.Append(BuildXmlAttribute(document, "isInnate", "false"));
-					XmlAttribute pub = datatypeNode.Attributes.Append(BuildXmlAttribute(document, "isPublic", "false"));
-					XmlAttribute searchable = datatypeNode.Attributes.Append(BuildXmlAttribute(document, "isQueryable", userDefinedProperty.isVisible.ToString()));
+					datatypeNode.Attributes.Append(BuildXmlAttribute(document, "type", "String"));
+					datatypeNode.Attributes.Append(BuildXmlAttribute(document, "multipleValues", "System.String"));
+					datatypeNode.Attributes.Append(BuildXmlAttribute(document, "isInnate", "false"));
+					datatypeNode.Attributes.Append(BuildXmlAttribute(document, "isPublic", "false"));
+					datatypeNode.Attributes.Append(BuildXmlAttribute(document, "isQueryable", userDefinedProperty.isVisible.ToString()));
 					datatypeNode.Attributes.Append(BuildXmlAttribute(document, "multipleValues", userDefinedProperty.AllowMultipleValues.ToString()));
-					XmlNode node5 = propertyNode.AppendChild(datatypeNode);
+					propertyNode.AppendChild(datatypeNode);
 
 					XmlElement viewNode = document.CreateElement("labelInfo");
-					XmlAttribute labelResourceID = viewNode.Attributes.Append(BuildXmlAttribute(document, "label", userDefinedProperty.LabelText));
-					XmlNode node7 = propertyNode.AppendChild(viewNode);
+					viewNode.Attributes.Append(BuildXmlAttribute(document, "label", userDefinedProperty.LabelText));
+					propertyNode.AppendChild(viewNode);
 				}
 			}
-
-			string schema = document.InnerText;
 
 			MemoryStream ms = new MemoryStream(1000);
 			document.Save(ms);
@@ -209,7 +207,7 @@ namespace LogicNP.EZShellExtensions {
 
 				if (handler.HasUserDefinedProperties()) {
 					using (Stream schemaStream = handler.GetPropertyDescriptionSchema()) {
-						long pos = schemaStream.Seek(0, SeekOrigin.Begin);
+						schemaStream.Seek(0, SeekOrigin.Begin);
 						string schemaFile = Path.Combine(Path.GetDirectoryName(t.Assembly.Location), t.FullName + ".propdesc");
 
 						using (FileStream fileStream = File.Create(schemaFile)) {
@@ -217,7 +215,6 @@ namespace LogicNP.EZShellExtensions {
 							int count;
 							while ((count = schemaStream.Read(buffer, 0, buffer.Length)) != 0)
 								fileStream.Write(buffer, 0, count);
-							fileStream.Close();
 						}
 
 						int error = Win32.PSRegisterPropertySchema(schemaFile);
@@ -276,7 +273,6 @@ namespace LogicNP.EZShellExtensions {
 
 				using (RegistryKey propertiesRegistryKey = Registry.ClassesRoot.CreateSubKey(@"PropertySystem\PropertyHandlers\" + t.GUID.ToString("B"))) {
 					propertiesRegistryKey.SetValue("IsRestricted", 1);
-					propertiesRegistryKey.Close();
 				}
 
 				Win32.ExtensionAddApproved(t);
@@ -306,7 +302,7 @@ namespace LogicNP.EZShellExtensions {
 
 				if (handler.HasUserDefinedProperties()) {
 					using (Stream schemaStream = handler.GetPropertyDescriptionSchema()) {
-						long pos = schemaStream.Seek(0, SeekOrigin.Begin);
+						schemaStream.Seek(0, SeekOrigin.Begin);
 						string schemaFile = Path.Combine(Path.GetDirectoryName(t.Assembly.Location), t.FullName + ".propdesc");
 
 						using (FileStream fileStream = File.Create(schemaFile)) {
@@ -316,7 +312,7 @@ namespace LogicNP.EZShellExtensions {
 								fileStream.Write(buffer, 0, count);
 						}
 
-						int error = Win32.PSUnregisterPropertySchema(schemaFile);
+						Win32.PSUnregisterPropertySchema(schemaFile);
 						File.Delete(schemaFile);
 					}
 				}
@@ -368,7 +364,7 @@ namespace LogicNP.EZShellExtensions {
 
 		int IInitializeWithFile.Initialize(string filePath, uint grfMode) {
 
-			if ((grfMode & 2) != 0)
+			if ((grfMode & Win32.STGM_READWRITE) != 0)
 				return Win32.STG_E_ACCESSDENIED;
 
 			if (targetFile != null)
@@ -384,7 +380,7 @@ namespace LogicNP.EZShellExtensions {
 				InitializeProperties();
 			}
 
-			return 0;
+			return Win32.S_OK;
 		}
 
 		private static string ExtractCanonicalNames(Property[] properties) {
@@ -404,7 +400,7 @@ namespace LogicNP.EZShellExtensions {
 
 		unsafe int IPropertyStoreCapabilities.IsPropertyWritable(PROPERTYKEY* propertyKey) {
 
-			return 1;
+			return Win32.S_FALSE;
 		}
 	}
 }
