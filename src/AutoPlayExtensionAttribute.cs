@@ -30,9 +30,7 @@ namespace LogicNP.EZShellExtensions
 
 		internal static AutoPlayExtensionAttribute[] GetAutoPlayAttributes(Type type)
 		{
-			bool flag = default(bool);
-			object[] customAttributes = type.GetCustomAttributes(typeof(AutoPlayExtensionAttribute), flag);
-			return (AutoPlayExtensionAttribute[])customAttributes;
+			return (AutoPlayExtensionAttribute[])type.GetCustomAttributes(typeof(AutoPlayExtensionAttribute), false);
 		}
 	}
 }

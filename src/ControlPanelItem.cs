@@ -58,7 +58,6 @@ namespace LogicNP.EZShellExtensions
 				return null;
 
 			baseDir = Path.Combine(baseDir, classExportName);
-			exportClassFile = Path.Combine(path, classExportName);
 			File.Copy(baseDir, exportClassFile, false);
 
 			return exportClassFile;
@@ -132,14 +131,8 @@ namespace LogicNP.EZShellExtensions
 			key = Registry.ClassesRoot.CreateSubKey(EZSE_Resources.REG_CPL_SHELL_NAMESPACE 
 				+ clsid + "\\Shell\\Open\\Command");
 
-			RegistryKey subKey = key;
-
-			string subKeyValue = string.Empty;
-
-			subKeyValue = exportClassFile + EZSE_Resources.FMT_EXPORT_ENTRY+
-				t.Assembly.Location + "," + t.FullName + StringPool.GetString(3233);
-
-			subKey.SetValue(string.Empty, subKeyValue);
+			key.SetValue(string.Empty, exportClassFile + EZSE_Resources.FMT_EXPORT_ENTRY+
+				t.Assembly.Location + "," + t.FullName + StringPool.GetString(3233));
 
 			key.Close();
 

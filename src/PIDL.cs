@@ -126,12 +126,12 @@ namespace LogicNP.EZShellExtensions {
 				return Copy(ptr1);
 			int size1 = TotalSize(ptr1);
 			int size2 = TotalSize(ptr2);
-			IntPtr newPtr = Alloc(size1 + size2 - 2);
-			Win32.CopyMemory(newPtr, ptr1, size1 - 2);
+			IntPtr newPtr = Alloc(size1 + size2 - HeaderSize);
+			Win32.CopyMemory(newPtr, ptr1, size1 - HeaderSize);
 			IntPtr ptrAdv;
-			ptrAdv = Win32.AdvancePtr(newPtr, size1-2);
+			ptrAdv = Win32.AdvancePtr(newPtr, size1-HeaderSize);
 			Win32.CopyMemory(ptrAdv, ptr2, size2);
-			Marshal.WriteInt16(Win32.AdvancePtr(ptrAdv, size2 - 2), (short)0);
+			Marshal.WriteInt16(Win32.AdvancePtr(ptrAdv, size2 - HeaderSize), (short)0);
 			return newPtr;
 		}
 		static internal IntPtr Copy(IntPtr ptr) {

@@ -13,7 +13,7 @@ namespace LogicNP.EZShellExtensions
 		CanRename = 16,
 		NoDefault = 32,
 		IncludeStatic = 64,
-		ForFileMenu = unchecked((int)0x00010000),
+		ForFileMenu = 0x00010000,
 		Reserved = unchecked((int)0xFFFF0000)
 	}
 }

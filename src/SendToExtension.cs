@@ -40,12 +40,12 @@ namespace LogicNP.EZShellExtensions
             string strExtFileName = SendToDescriptionAttribute.GetSendToDescription(t);
             if(strExtFileName == null) return;
 
-            string strClassName = ((MemberInfo)t).Name;
+            string strClassName = t.Name;
 
 			TargetExtensionAttribute a = new TargetExtensionAttribute(@"." + strClassName, true);
             string strProgID = a.ProgID;
 
-            string strIconPath = string.Format("{0},{1}", iconFile, iconIndex.ToString());
+            string strIconPath = string.Format("{0},{1}", iconFile, iconIndex);
             RegistryKey rkCLSIDExt = Registry.ClassesRoot.CreateSubKey(strProgID + @"\DefaultIcon");
             rkCLSIDExt.SetValue(string.Empty, strIconPath);
             rkCLSIDExt.Close();
@@ -66,7 +66,7 @@ namespace LogicNP.EZShellExtensions
 
 			if(!strSendToFolder.EndsWith(@"\")) strSendToFolder += @"\";
 
-			string strClassName = ((MemberInfo)t).Name;
+			string strClassName = t.Name;
 			string strFileName = strSendToFolder + strExtFileName + @"." + strClassName;
 				
 			// write the file to "%USERPROFILE%\SendTo"
@@ -92,7 +92,7 @@ namespace LogicNP.EZShellExtensions
 			Win32.ExtensionAddApproved(t);
 
 			// notice the system 
-			Win32.SHChangeNotify(0x08000000, 0, System.IntPtr.Zero, System.IntPtr.Zero);
+			Win32.SHChangeNotify(Win32.SHCNE_ASSOCCHANGED, 0, System.IntPtr.Zero, System.IntPtr.Zero);
 		}
 		
 		/// <summary>
@@ -111,7 +111,7 @@ namespace LogicNP.EZShellExtensions
 
 			if(!strSendToFolder.EndsWith(@"\")) strSendToFolder += @"\";
 
-			string strClassName = ((MemberInfo)t).Name;
+			string strClassName = t.Name;
 			string strFileName = strSendToFolder + strExtFileName + @"." + strClassName;
 
 			try
@@ -137,7 +137,7 @@ namespace LogicNP.EZShellExtensions
 			Win32.ExtensionRemoveApproved(t);
 
 			// notice the system
-			Win32.SHChangeNotify(0x08000000, 0, System.IntPtr.Zero, System.IntPtr.Zero);
+			Win32.SHChangeNotify(Win32.SHCNE_ASSOCCHANGED, 0, System.IntPtr.Zero, System.IntPtr.Zero);
 		}
 
 		#endregion

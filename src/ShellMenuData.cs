@@ -40,7 +40,7 @@ namespace LogicNP.EZShellExtensions {
 				mii.cbSize = (uint)Marshal.SizeOf(mii);
 				mii.fMask = (uint)Win32.MIIM_SUBMENU;
 				int pos = item.PosFromID(item.id);
-				Win32.GetMenuItemInfo(item.owner.hMenu, (uint)pos, 1, ref mii);
+				Win32.GetMenuItemInfo(item.owner.hMenu, (uint)pos, Win32.TRUE, ref mii);
 				if (mii.hSubMenu == hSubMenu)
 					return item;
 			}

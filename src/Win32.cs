@@ -59,15 +59,15 @@ namespace LogicNP.EZShellExtensions
 		internal const int DBIMF_VARIABLEHEIGHT = 0x0008;
 		internal const int DBIMF_BKCOLOR = 0x0040;
 
-		internal const int PSM_CHANGED = (0x400 + 104);
-		internal const int PSM_UNCHANGED = (0x400 + 109);
-		internal const int PSM_APPLY = (0x400 + 110);
-		internal const int PSM_CANCELTOCLOSE = (0x400 + 107);
-		internal const int PSM_SETCURSEL = (0x400 + 101);
-		internal const int PSM_REMOVEPAGE = (0x400 + 102);
-		internal const int PSM_REBOOTSYSTEM = (0x400 + 106);
-		internal const int PSM_RESTARTWINDOWS = (0x400 + 105);
-		internal const int PSM_PRESSBUTTON = (0x400 + 113);
+		internal const int PSM_CHANGED = (WM_USER + 104);
+		internal const int PSM_UNCHANGED = (WM_USER + 109);
+		internal const int PSM_APPLY = (WM_USER + 110);
+		internal const int PSM_CANCELTOCLOSE = (WM_USER + 107);
+		internal const int PSM_SETCURSEL = (WM_USER + 101);
+		internal const int PSM_REMOVEPAGE = (WM_USER + 102);
+		internal const int PSM_REBOOTSYSTEM = (WM_USER + 106);
+		internal const int PSM_RESTARTWINDOWS = (WM_USER + 105);
+		internal const int PSM_PRESSBUTTON = (WM_USER + 113);
 		internal const int WS_VISIBLE = 0x10000000;
 		internal const int WS_TABSTOP = 0x00010000;
 
@@ -732,7 +732,7 @@ namespace LogicNP.EZShellExtensions
 
 		internal static int HRESULT_FROM_WIN32(int x)
 		{
-			return x > 0 ? unchecked((int)(((x) & 0xffff) | 7 << 16 | 0x80000000)) : x;
+			return x > 0 ? unchecked((int)(((x) & 0xffff) | FACILITY_WIN32 << 16 | 0x80000000)) : x;
 		}
 
 		internal static uint HIWORD(uint num)

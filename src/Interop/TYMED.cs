@@ -6,9 +6,9 @@ namespace LogicNP.EZShellExtensions.Interop
 		TYMED_FILE = 2,
 		TYMED_ISTREAM = 4,
 		TYMED_ISTORAGE = 8,
-		TYMED_GDI = unchecked((int)0x00000010),
-		TYMED_MFPICT = unchecked((int)0x00000020),
-		TYMED_ENHMF = unchecked((int)0x00000040),
+		TYMED_GDI = 0x00000010,
+		TYMED_MFPICT = 0x00000020,
+		TYMED_ENHMF = 0x00000040,
 		TYMED_NULL = 0
 	}
 }
